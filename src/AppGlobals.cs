@@ -1,4 +1,5 @@
 using System;
+using WindowsUtility;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Windows.Forms;
@@ -9,10 +10,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 using EPControl;
 using EP;
-using Loader;
-using UtilBase;
-using Utils;
-using UtilPOP;
 
 
 namespace EP

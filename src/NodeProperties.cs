@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using EPControl;
 using Performer;
-using UtilPOP;
 
 namespace EP
 {

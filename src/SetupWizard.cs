@@ -1,6 +1,7 @@
 using System;
 using WindowsUtility;
 using EPControl;
+using TALSADEX;
 using System.Windows.Forms;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -4,7 +4,6 @@ using System.IO;
 using EPControl;
 using System.Media;
 using System.ComponentModel;
-using UtilPOP;
 using System.Net.Mail;
 using System.Data.SqlClient;
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using EPControl;
-using ToolBox;
 
 
 namespace EP

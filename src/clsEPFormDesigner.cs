@@ -12,7 +12,6 @@ using System.Data;
 using System.Data.OleDb;
 using EPControl;
 using EPToolBox;
-using UtilPOP;
 using Performer;
 
 
@@ -441,7 +440,7 @@ public class clsEPFormDesigner : clsEPDesigner
 	{
 		// A Performer reports its own highest used ID, so its items are not walked. Other parents
 		// are scanned item by item, and the scan recurses into nested parents.
-		Performer.Performer thePerf = pp as Performer.Performer;
+		Performer thePerf = pp as Performer;
 		if(thePerf != null) {
 			int nMax = thePerf.MaxUsedID;
 			if(nMax > nMaxChildID)
@@ -522,7 +521,7 @@ public class clsEPFormDesigner : clsEPDesigner
 			if(frmOwner.Controls[i] is IPerformer)
 				nNewDesigns ++;
 			else {
-				if(Performer.Performer.FindPerformerByObject(frmOwner.Children, frmOwner.Controls[i]) != null) {
+				if(Performer.FindPerformerByObject(frmOwner.Children, frmOwner.Controls[i]) != null) {
 					nNewDesigns++;
 				}
 			}
@@ -540,7 +539,7 @@ public class clsEPFormDesigner : clsEPDesigner
 				ctrl = frmOwner.Controls[pp];
 				items = ctrl as IPerformer;
 				if(items == null) {
-					items = Performer.Performer.FindPerformerByObject(frmOwner.Children, frmOwner.Controls[pp]);
+					items = Performer.FindPerformerByObject(frmOwner.Children, frmOwner.Controls[pp]);
 				}
 				if(items != null) {
 					if(items.ID > nMaxChildID)

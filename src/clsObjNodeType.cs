@@ -5,7 +5,6 @@ namespace EP
 	using System.Windows.Forms;
 	using EPControl;
 	using Performer;
-	using UtilEP;
 	using System.Collections;
 
 	/// <summary>

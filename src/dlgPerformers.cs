@@ -7,8 +7,6 @@ using System.Diagnostics;
 
 using Performer;
 using EPControl;
-using TBox;
-using UtilPOP;
 
 namespace EP
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using EPDN;
-using VPL;
 using EPControl;
 
 namespace EP

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.IO;
 using EPControl;
-using ToolBox;
 using Loader1;
 
 namespace EP

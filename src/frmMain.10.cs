@@ -5,10 +5,7 @@ using System.Web.UI;
 using System.Reflection;
 using System.Threading;
 using EPControl;
-using UtilPOP;
-using UtilFTP;
 using WindowsUtility;
-using Loader;
 
 namespace EP
 {

@@ -7,8 +7,6 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using WindowsUtility;
-using UtilityPOP;
-using UtilityFTP;
 
 using System.Runtime;
 using System.Threading;

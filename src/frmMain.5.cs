@@ -13,23 +13,6 @@ namespace EP
     ///</summary>
     internal partial class frmMain : System.Windows.Forms.Form
     {
-        public static bool bShowMsgBox = true;
-        #region local members
-        public static FRMdialogOwner frmOwner2;
-        public static clsApp objApp;
-        public static string sPrjFile;
-        public static EPControl.clsUIText objUIText;
-        public frmPrjExplorer prjExplorer;
-        public frmLib objLib;
-        public clsPrjDB objPrj;
-        public EPControl.clsPageRing objPageRing;
-        EPControl.clsTypes[] loadableTypes;
-        private clsUndoRedo objUndoRing;
-        /// <summary>
-        /// bot a page or an object in a page
-        /// </summary>
-        public EPControl.LibItemData objLibItem;
-        #endregion
         #region functions
         private IEPUIDesigner getUIdesigner(IPerformer pr, EPControl.EPForm page)
         {

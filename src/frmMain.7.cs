@@ -7,8 +7,6 @@ using Microsoft.Win32;
 
 using WindowsUtility;
 
-using UtilNet;
-using UtilPOP;
 
 using EPControl;
 

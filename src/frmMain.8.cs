@@ -8,7 +8,6 @@ using System.Diagnostics;
 
 using EPControl;
 using Performer;
-using ToolBox;
 using AxSHDocVw;
 
 namespace EP

@@ -4,10 +4,8 @@ using System.ComponentModel;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ToolBox;
 using Performer;
 using EPControl;
-using UtilPOP;
 using WindowsUtility;
 
 namespace EP {

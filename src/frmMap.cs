@@ -1,4 +1,5 @@
 using System;
+using WindowsUtility;
 using System.Windows.Forms;
 
 namespace EP

@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using EPControl;
-using ToolBox;
 
 namespace EP {
 	/// <summary>

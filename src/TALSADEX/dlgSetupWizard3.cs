@@ -6,6 +6,7 @@ namespace TALSADEX
 	using System.Windows.Forms;
     using System.IO;
     using EPControl;
+    using EP;
 
     public class dlgSetupWizard3 : System.Windows.Forms.Form, IUIText
 	{
