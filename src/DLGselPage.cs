@@ -25,7 +25,7 @@ namespace EP
 		private System.Exception		excp=null;
 		ImageListMan imgMan = new ImageListMan();
 		public EPControl.LibItemData objLib=null;
-		public EPControl.enumPermission permission = enumPermission.Admin;
+		public EP.enumPermission permission = enumPermission.Admin;
 		private enumObjNodeTypes selectType=enumObjNodeTypes.PAGETEMPLATE;
 		public enumObjNodeTypes retType = enumObjNodeTypes.ALL;
 		public static PropertyCacheList mruProperties;
@@ -267,13 +267,13 @@ namespace EP
 								// The permission check is skipped when permission is No or when
 								// the dialog browses a library item (objLib set). In those cases
 								// the selection is accepted as it stands.
-								if (permission != enumPermission.No && objLib==null)
+								if (permission != (EP.enumPermission)EPControl.enumPermission.No && objLib==null)
 									bRet = frmMain.objMainForm.hasPermissions(objPageTemplate.PrjID, objPageTemplate.pageTemplateID, permission);
 							} 
 							else if (tp.type == enumObjNodeTypes.PRJ)
 							{
 								objPrj = (clsPrj)tp.data;
-								if (permission != enumPermission.No && objLib==null)
+								if (permission != (EP.enumPermission)EPControl.enumPermission.No && objLib==null)
 									bRet = frmMain.objMainForm.hasPermissions(objPrj.nPrjID, 0, permission);
 							}
 							else if (tp.type == enumObjNodeTypes.PAGE)
@@ -285,7 +285,7 @@ namespace EP
 								// the project. That is one level deeper than for a template.
 								tp = (clsObjNodeType)this.treeView1.SelectedNode.Parent.Parent.Parent.Tag;
 								objPrj = (clsPrj)tp.data;
-								if (permission != enumPermission.No && objLib==null)
+								if (permission != (EP.enumPermission)EPControl.enumPermission.No && objLib==null)
 									bRet = frmMain.objMainForm.hasPermissions(objPageTemplate.PrjID, objPageTemplate.pageTemplateID, permission);
 							}
 							else if (tp.type==enumObjNodeTypes.CONTROL)
@@ -305,7 +305,7 @@ namespace EP
 										// up: page, template, template list, project.
 										tp = (clsObjNodeType)this.treeView1.SelectedNode.Parent.Parent.Parent.Parent.Tag;
 										objPrj = (clsPrj)tp.data;
-										if (permission != enumPermission.No && objLib==null)
+										if (permission != (EP.enumPermission)EPControl.enumPermission.No && objLib==null)
 											bRet = frmMain.objMainForm.hasPermissions(objPageTemplate.PrjID, objPageTemplate.pageTemplateID, permission);
 									}
 									else
@@ -313,7 +313,7 @@ namespace EP
 										clsApp obj=tp.data as clsApp;
 										if (obj!=null)
 										{
-											if (permission != enumPermission.No && objLib==null)
+											if (permission != (EP.enumPermission)EPControl.enumPermission.No && objLib==null)
 												bRet = frmMain.objMainForm.HasAdminPermission(1, false, this);
 											else
 												bRet = true;
@@ -396,7 +396,7 @@ namespace EP
 								}
 
 								objPageTemplate = objPageHeader.objTemplate;
-								if (permission != enumPermission.No && objLib==null)
+								if (permission != (EP.enumPermission)EPControl.enumPermission.No && objLib==null)
 									bRet = frmMain.objMainForm.hasPermissions(objPageTemplate.PrjID, objPageTemplate.pageTemplateID, permission);
 							}
 							if (!bRet) 
@@ -1237,7 +1237,7 @@ namespace EP
 		public void LoadData(enumPageDlgSelect tp, Type objTp, EPControl.IPerformer pOwner) 
 		{
 			requestType = objTp;
-			if (tp == enumPageDlgSelect.Prj) 
+			if (tp == enumPageDlgSelect.Project) 
 			{
 				this.Text = "Select project";
 				selectType = enumObjNodeTypes.PRJ;
@@ -1308,7 +1308,7 @@ namespace EP
 
 		public void LoadData(enumPageDlgSelect tp, clsPrj objPrj) 
 		{
-			if (tp == enumPageDlgSelect.Prj) 
+			if (tp == enumPageDlgSelect.Project) 
 			{
 				this.Text = "Select project";
 				selectType = enumObjNodeTypes.PRJ;

@@ -63,7 +63,7 @@ namespace EP
 		public void AddDeltaFiles()
 		{
 			AddOptionFile("update.exe", enumOptionalFile.Delta);
-			AddOptionFile("Monitor.exe", enumOptionalFile.Delta);
+			AddOptionFile("monitor.exe", enumOptionalFile.Delta);
 		}
 		public void AddOptionFile(string file, enumOptionalFile ft)
 		{

@@ -85,7 +85,7 @@ namespace EP {
                         str = str.Substring(0, str.Length - 1);
                     }
                     // LorvazaSource is set only when the folder holds Lorvaza.msi.
-                    if (Directory.Exists(str) && File.Exists(str + @"\Lorvaza.msi")) {
+                    if (Directory.Exists(str) && File.Exists(Path.Combine(str, "Lorvaza.msi"))) {
                         objDist.LorvazaSource = str;
                         flag = true;
                     }

@@ -140,9 +140,9 @@ namespace EP
         /// </summary>
         public bool SelectPerformer(string sName)
         {
-            ToolBoxPerformer t = this.toolBox1[0] as ToolBoxPerformer;
+            ToolBoxPerformerCab t = this.toolBox1[0] as ToolBoxPerformerCab;
             this.toolBox1.SelectedTabIndex = 0;
-            return t.SelectPerformer(sName);
+            return ((FRMToolbox0)t.Control).SelectPerformer(sName);
         }
 
         private void frmToolBox_Closing(object sender, System.ComponentModel.CancelEventArgs e)

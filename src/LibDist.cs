@@ -55,7 +55,7 @@ namespace EP
 			sFolder1 = Path.GetDirectoryName(file);
 			// The trailing backslash matters because later code joins this folder to relative
 			// names by plain string concatenation, for example "D:\Reg\" + "img\a.png".
-			sFolder1 += "\\";
+			sFolder1 += Path.DirectorySeparatorChar;
 			
 			// Copy files of item
 			string s;
@@ -541,8 +541,8 @@ namespace EP
 								t = Path.GetFileName ( copy.sDistFile );
 							}
 						}
-						string sn = folderOld + "\\" + t; // folder + file to copy
-						sRetFile = folder + "\\" + t; // returned file
+						string sn = Path.Combine ( folderOld, t ); // folder + file to copy
+						sRetFile = Path.Combine ( folder, t ); // returned file
 						
 						// Make new folder, and check files
 						if ( bNeedCopy )
@@ -560,11 +560,11 @@ namespace EP
 										e = Path.GetExtension ( s );
 										for ( int n=2; ; n++ )
 										{
-											sn = folderOld + "\\" + t + n.ToString() + e;
+											sn = Path.Combine ( folderOld, t + n.ToString() + e );
 											if ( !System.IO.File.Exists ( sn ) ) 
 												break;
 										}
-										sRetFile = folder + "\\" + Path.GetFileName ( sn );
+										sRetFile = Path.Combine ( folder, Path.GetFileName ( sn ) );
 									}
 									else
 									{
@@ -715,8 +715,8 @@ namespace EP
 			sFolder1 = sLibDir;
 			// sLibDir must not be empty, since its last character is read. The backslash is added
 			// only if it is missing.
-			if ( sLibDir[ sLibDir.Length-1 ] != '\\' )
-				sFolder1 += "\\";
+			if ( sLibDir[ sLibDir.Length-1 ] != Path.DirectorySeparatorChar )
+				sFolder1 += Path.DirectorySeparatorChar;
 			
 			// Copy files of item
 			string s;

@@ -170,7 +170,7 @@ namespace EP
         /// </summary>
         protected bool CollectFiles(DistFolder folder, string targetFolder, bool bAbsolute, ref string msg)
         {
-            if (bAbsolute || folder.Category != enumFolderCategory.Microsoft || SetupType == enumSetupType.CD)
+            if (bAbsolute || folder.Category != enumFolderCategory.Microsoft || SetupType == enumSetupType.RunFromCD)
             {
                 if (folder.Category == enumFolderCategory.Microsoft)
                 {
@@ -388,7 +388,7 @@ namespace EP
                     goto again3;
                 }
             }
-            if (SetupType == enumSetupType.CD)
+            if (SetupType == enumSetupType.RunFromCD)
             {
                 //AUTORUN
                 writeComReg();

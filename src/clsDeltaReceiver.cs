@@ -492,13 +492,13 @@ namespace EP
 			string sPrjName = System.IO.Path.GetFileNameWithoutExtension(frmMain.sPrjFile);
 			sBackup = System.IO.Path.GetFileNameWithoutExtension(sBackup);
 			sBackup = sBackup.Substring(sPrjName.Length);
-			clsUtil.PopUnderscore(ref sBackup);
-			int y = EPControl.clsProperty.ToInt(clsUtil.PopUnderscore(ref sBackup));
-			int m = EPControl.clsProperty.ToInt(clsUtil.PopUnderscore(ref sBackup));
-			int d = EPControl.clsProperty.ToInt(clsUtil.PopUnderscore(ref sBackup));
-			int h = EPControl.clsProperty.ToInt(clsUtil.PopUnderscore(ref sBackup));
-			int mi = EPControl.clsProperty.ToInt(clsUtil.PopUnderscore(ref sBackup));
-			int s = EPControl.clsProperty.ToInt(clsUtil.PopUnderscore(ref sBackup));
+			PopUnderscore(ref sBackup);
+			int y = EPControl.clsProperty.ToInt(PopUnderscore(ref sBackup));
+			int m = EPControl.clsProperty.ToInt(PopUnderscore(ref sBackup));
+			int d = EPControl.clsProperty.ToInt(PopUnderscore(ref sBackup));
+			int h = EPControl.clsProperty.ToInt(PopUnderscore(ref sBackup));
+			int mi = EPControl.clsProperty.ToInt(PopUnderscore(ref sBackup));
+			int s = EPControl.clsProperty.ToInt(PopUnderscore(ref sBackup));
 			dtRet = new System.DateTime(y, m, d, h, mi, s, 0);
 			return dtRet;
 		}
@@ -571,7 +571,7 @@ namespace EP
 				sNow = sNow.Replace(":", "_");
 				sNow = sNow.Replace(" ", "_");
 				sNow = System.Text.RegularExpressions.Regex.Replace(sNow, "[a-zA-Z]", "");
-				sFolder += "\\";
+				sFolder += System.IO.Path.DirectorySeparatorChar;
 				sFolder += sFile;
 				sFolder += "_";
 				sFolder += sNow;
@@ -716,7 +716,7 @@ namespace EP
 				}
 				else
 				{
-					string file1 = BackupFolder + "\\" + System.IO.Path.GetFileName(sFile);
+					string file1 = System.IO.Path.Combine(BackupFolder, System.IO.Path.GetFileName(sFile));
 					try
 					{
 						if (System.IO.File.Exists(file1))

@@ -261,7 +261,7 @@ namespace EP
 				dlgCopy = new dlgCopyDistFiles();
 
 				dlgCopy.sFolder0 = tmpFolder;
-				dlgCopy.sFolder1 = tmpFolder + "\\";
+				dlgCopy.sFolder1 = tmpFolder + System.IO.Path.DirectorySeparatorChar;
 
 				dlgCopy.SetDeltaDB(db, true);
 

@@ -1875,7 +1875,7 @@ namespace EP
 						int w = ctrlDesigners[i].frmSelector.frmbox.Width;
 						int h = ctrlDesigners[i].frmSelector.frmbox.Height;
 					
-						ctrlDesigners[i].frmSelector.OnCtrlReSizeFinish(this, new EventArgsSizing(l,t,w,h,EPControl.enumMoveType.Follower, false));
+						ctrlDesigners[i].frmSelector.OnCtrlReSizeFinish(this, new EventArgsSizing(l,t,w,h,enumMoveType.Follower, false));
 						if(uid != null)
 							uid.OnResized(ctrlDesigners[i].performer);
 

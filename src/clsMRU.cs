@@ -298,7 +298,11 @@ namespace EP
             RegistryKey rk = CreateMRUKey();
             if (rk != null)
             {
-                if (GetMRUList(out sNames, out idx))
+                // GetMRUList opens and closes the same key; on Mono that also closes rk, so rk is
+                // opened again after it.
+                bool bList = GetMRUList(out sNames, out idx);
+                rk = CreateMRUKey();
+                if (bList)
                 {
                     if (sNames.Length > 0)
                     {

@@ -283,7 +283,7 @@ namespace EP
         /// The count follows the method, not the action, so it matches paramDescs only after
         /// HookAction.
         /// </summary>
-        int IProperties.Count
+        public int Count
         {
             get { return objMethod.ParamCount; }
         }
@@ -293,12 +293,12 @@ namespace EP
             return objMethod.GetParameterName(index);
         }
 
-        string IProperties.GetPropertyDesc(int index)
+        public string GetPropertyDesc(int index)
         {
             return objMethod.GetParameterDesc(index);
         }
 
-        clsPropertyDesc IProperties.GetDescObject(int index)
+        public clsPropertyDesc GetDescObject(int index)
         {
             return ((IProperties)this)[index];
         }
@@ -307,7 +307,7 @@ namespace EP
         /// The descriptor is re-pointed at the action's current value on each read, since
         /// ReplaceProperty or a property change may have replaced it.
         /// </summary>
-        clsPropertyDesc IProperties.this[int index]
+        public clsPropertyDesc this[int index]
         {
             get
             {

@@ -470,8 +470,8 @@ namespace EP
 							sFileName = Path.GetFileName(objFile.sDistFile);
 						}
 					}
-					string newPath = sDestDir + "\\" + sFileName;
-					sRetFile = relFolder + "\\" + sFileName;
+					string newPath = Path.Combine(sDestDir, sFileName);
+					sRetFile = Path.Combine(relFolder, sFileName);
 
 					if (bNeedCopy)
 					{
@@ -490,11 +490,11 @@ namespace EP
 									int i = 2;
 									while (true)
 									{
-										newPath = sDestDir + "\\" + sFileName + i + sExt;
+										newPath = Path.Combine(sDestDir, sFileName + i + sExt);
 										if (!File.Exists(newPath)) break;
 										i++;
 									}
-									sRetFile = relFolder + "\\" + Path.GetFileName(newPath);
+									sRetFile = Path.Combine(relFolder, Path.GetFileName(newPath));
 								}
 								else bNeedCopy = false;
 							}

@@ -401,7 +401,7 @@ namespace EP
 				{
 					sFolder = sFolder.Substring(0, sFolder.Length - 1);
 				}
-				string sFolder1 = sFolder + @"\";
+				string sFolder1 = sFolder + Path.DirectorySeparatorChar;
 				string sFolder2 = sFolder;
 				clsDBDist db = new clsDBDist();
 				string error;
@@ -446,7 +446,7 @@ namespace EP
 						}
 						else
 						{
-							sFolder2 += @"\Applications";
+							sFolder2 = Path.Combine(sFolder2, "Applications");
 							if (!clsDistribution.CheckMakeDir(sFolder2, out error))
 							{
 								n = 100;
@@ -473,12 +473,12 @@ namespace EP
 					if (bMakeCab)
 					{
 						dlgCopy.sFolder0 = sTmpCabFolder;
-						dlgCopy.sFolder1 = sTmpCabFolder + @"\";
+						dlgCopy.sFolder1 = sTmpCabFolder + Path.DirectorySeparatorChar;
 					}
 					else
 					{
 						dlgCopy.sFolder0 = sFolder2;
-						dlgCopy.sFolder1 = sFolder2 + @"\";
+						dlgCopy.sFolder1 = sFolder2 + Path.DirectorySeparatorChar;
 					}
 					dlgCopy.SetDeltaDB(db, false);
 					try
@@ -498,7 +498,7 @@ namespace EP
 								// The cab is named after the project file, for example
 								// "C:\Dist\Applications\MyApp.cab" for project "MyApp.prj". It is
 								// passed by ref and CopyAppFiles may change it.
-								sCabFile = sFolder2 + @"\" + Path.GetFileNameWithoutExtension(frmMain.sPrjFile) + ".cab";
+								sCabFile = Path.Combine(sFolder2, Path.GetFileNameWithoutExtension(frmMain.sPrjFile) + ".cab");
 							}
 							bRet = objDist.CopyAppFiles(dlgCopy, this, prjdb, ref sCabFile, bMakeCab, out error, out n, new fnOnProgress(onProgress));
 							if (!bRet)

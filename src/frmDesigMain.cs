@@ -11,7 +11,7 @@ namespace EP
 	/// Always-on-top, borderless toolbar for the designer. It can float or dock to a screen edge,
 	/// and SetSizes lays out its buttons for the current dock side.
 	/// </summary>
-	public class frmDesignMain : System.Windows.Forms.Form
+	public partial class frmDesignMain : System.Windows.Forms.Form
 	{
 		public bool bShowHomeMenu = false;
 		public enum enumDockType { Left = 1, Top = 2, Right = 3, Bottom = 4, Float = 5 };
@@ -59,6 +59,8 @@ namespace EP
 
 		public frmDesignMain()
 		{
+			InitializeComponent();
+			InitializeButtons();
 		}
 
 		/// <summary>

@@ -566,8 +566,8 @@ namespace EP
 			string name = Path.GetFileNameWithoutExtension(f);
 			// The first two PopUnderscore results become App and Delta. Whatever remains in name
 			// is the text shown in the list.
-			sApp = clsUtil.PopUnderscore(ref name);
-			sDelta = clsUtil.PopUnderscore(ref name);
+			sApp = clsDeltaReceiver.PopUnderscore(ref name);
+			sDelta = clsDeltaReceiver.PopUnderscore(ref name);
 			sDate = name;
 		}
 

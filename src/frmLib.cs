@@ -476,7 +476,7 @@ namespace EP
 		private string libFile( string name)
 		{
 			// e.g. Lib folder + "\Parts.eplib" for name "Parts".
-			return sDir + "\\" + name + ".eplib";
+			return Path.Combine( sDir, name + ".eplib");
 		}
 
 		private void save()
@@ -709,7 +709,7 @@ namespace EP
 											frmMain.objMainForm.objLibItem = libData;
 											if( libData.objApp != null)
 											{
-												int [] nArray = ((clsApp)libData.objApp).GetChildren();
+												IPerformer [] nArray = ((clsApp)libData.objApp).GetChildren();
 												libData.Enablers = nArray;
 											}
 											try

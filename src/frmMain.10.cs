@@ -65,7 +65,7 @@ namespace EP
         /// </summary>
         private bool canDesign()
         {
-			ValueType objVal = ((IProperties)objApp)[(byte)enumProperties.et_Security].objProperty.getCoreValue();
+			ValueType objVal = (ValueType)((IProperties)objApp)[(byte)enumProperties.et_Security].objProperty.getCoreValue();
 			enumSecurityTypes secType = clsPropSecurity.ToSecurityType(objVal);
 			if (secType != enumSecurityTypes.ALLOW_ALL)
 			{
@@ -768,10 +768,9 @@ namespace EP
         {
             if (clsFileUtil.GetFileExt(path) != "dll")
                 return;
-            // Paths are lowercased with backslashes so the same file is registered under one
+            // Paths are made absolute so the same file is registered under one
             // spelling.
-            path = path.ToLower();
-            path = path.Replace("/", "\\");
+            path = Path.GetFullPath(path);
             try
             {
                 clsAssemblyReg assemblyReg = new clsAssemblyReg(1, path, 1);

@@ -175,7 +175,7 @@ namespace EP
 							{
 								Application.DoEvents();
 							}
-							if (frmMap.DebugState == enumDebugState.Stop)
+							if (frmMap.DebugState == enumMapDebugState.DESIGN)
 							{
 								return;
 							}
@@ -216,7 +216,7 @@ namespace EP
 								{
 									frmMap.ResetCurDebugID();
 								}
-								if (frmMap.DebugState == enumDebugState.Stop)
+								if (frmMap.DebugState == enumMapDebugState.DESIGN)
 								{
 									break;
 								}
@@ -810,7 +810,7 @@ namespace EP
 					{
 						objUser = objPrj.login(objUIText.GetText(
 							clsUIep.objMainMsg, 22),
-							null);
+							(Form)null);
 					}
 					if (objUser == null)
 					{

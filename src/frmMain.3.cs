@@ -82,7 +82,7 @@ namespace EP {
 			bool bAns = false;
 			if(objUser == null) {
 				if(login) {
-					objUser = objPrj.login("A project administrator is needed to carry out the operation.", null);
+					objUser = objPrj.login("A project administrator is needed to carry out the operation.", (Form)null);
 				}
 			}
 			if(objUser != null) {
@@ -184,7 +184,7 @@ namespace EP {
 
 			if ((objUser == null) && EPControl.clsAppGlobals.RunMode ) {
 				string text = objUIText.GetText(clsUIep.objMainMsg, (ushort)31);
-				objUser = objPrj.login(text, null);
+				objUser = objPrj.login(text, (Form)null);
 			}
 
 			if (objUser != null) {

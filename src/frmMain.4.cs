@@ -338,22 +338,7 @@ namespace EP {
 		private bool CreatePrj(string sFile, out bool bContinue) {
 			bool o = false;
 			string msg;
-			string sFrom = Application.ExecutablePath;
-			int len = sFrom.Length;
-			int k;
-			// Finds the last '\' or ':' to cut off the executable name. For example,
-			// "C:\App\ep.exe" becomes "C:\App\" and then "C:\App\EP.PRJ0".
-			for(k = len - 1; k > 0; k--) {
-				if(sFrom[k] == '\\' || sFrom[k] == ':') {
-					sFrom = sFrom.Substring(0, k + 1);
-					break;
-				}
-			}
-			if(sFrom[sFrom.Length - 1] == '\\') {
-				sFrom += "EP.PRJ0";
-			} else {
-				sFrom += "\\EP.PRJ0";
-			}
+			string sFrom = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "EP.PRJ0");
 			bContinue = true;
 			if(WinUtil.FileExists(sFrom)) {
 				try {

@@ -612,30 +612,12 @@ namespace EP
             objPrj.LinkControlToPage(sender.ID, nAsmblID, tpName);
         }
         /// <summary>
-        /// Loads epUI.mdb from the executable's folder. The path is cut after the last '\' or ':'.
-        /// For example, "C:\ep\ep.exe" becomes "C:\ep\", then "C:\ep\epUI.mdb".
+        /// Loads epUI.mdb from the executable's folder (System.IO.Path, so any platform's separators work).
+        /// For example, "/opt/ep/ep.exe" gives "/opt/ep/epUI.mdb".
         /// </summary>
         private static void openUIdb(bool bReadOnly)
         {
-            string path = Application.ExecutablePath;
-            for (int i = path.Length - 1; i > 0; i--)
-            {
-                if (path[i] == '\\' || path[i] == ':')
-                {
-                    path = path.Substring(0, i + 1);
-                    break;
-                }
-            }
-            // A separator is added only if the cut path does not already end in '\', as happens
-            // after a drive-only cut like "C:".
-            if (path[path.Length - 1] == '\\')
-            {
-                path = path + @"epUI.mdb";
-            }
-            else
-            {
-                path = path + @"\epUI.mdb";
-            }
+            string path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Application.ExecutablePath), "epUI.mdb");
             try
             {
                 System.IO.FileInfo fi = new System.IO.FileInfo(path);
@@ -724,14 +706,14 @@ namespace EP
                                 su.UpdateCommand = args[i];
                                 //also, open the file
                                 sPrjFile = args[i].Substring(2);
-                                s1 = clsUtil.PopUnderscore(ref sPrjFile);
+                                s1 = clsDeltaReceiver.PopUnderscore(ref sPrjFile);
                                 // Convert.ToInt32 throws if the handle piece is not a number. The
                                 // outer catch then logs the error, and the application does not
                                 // start.
                                 su.UpdateHandle = Convert.ToInt32(s1);
-                                string sExitCode = clsUtil.PopUnderscore(ref sPrjFile);
+                                string sExitCode = clsDeltaReceiver.PopUnderscore(ref sPrjFile);
                                 EPControl.clsAppGlobals.SetExitCode(sExitCode);
-                                string sKiosk = clsUtil.PopUnderscore(ref sPrjFile);
+                                string sKiosk = clsDeltaReceiver.PopUnderscore(ref sPrjFile);
                                 sPrjFile = sPrjFile.Replace("\"", "");
                                 su.IsKiosk = (sKiosk == "Y");
                                 initProject(sPrjFile);

@@ -482,7 +482,7 @@ namespace EP
 					string s;
 					s = "\r\n***********************************\r\n";
 					s += exp.Message + "\r\n" + exp.StackTrace;
-					this.logError(s, this);
+					logError(s, this);
 				}
 			}
 
@@ -501,7 +501,7 @@ namespace EP
 					string s;
 					s = "\r\n***********************************\r\n";
 					s += exp.Message + "\r\n" + exp.StackTrace;
-					this.logError(s, this);
+					logError(s, this);
 				}
 			}
 
@@ -758,7 +758,7 @@ namespace EP
 				string s;
 				s = "\r\n***********************************\r\n";
 				s += exp.Message + "\r\n" + exp.StackTrace;
-				this.logError(s, this);
+				logError(s, this);
 			}
 
 		}
@@ -767,7 +767,7 @@ namespace EP
 		{
 			if (objUser == null)
 			{
-                objUser = objPrj.login(objUIText.GetText(clsUIep.objMainMsg, 21), null);
+                objUser = objPrj.login(objUIText.GetText(clsUIep.objMainMsg, 21), (Form)null);
 
 				if (objUser != null)
 				{

@@ -176,7 +176,7 @@ namespace EP {
                     
                     // A failed or cancelled login leaves objUser null, which falls through to the
                     // "not allowed" message.
-                    objUser = objPrj.login(objUIText.GetText(clsUIep.objMainMsg, 23), null);
+                    objUser = objPrj.login(objUIText.GetText(clsUIep.objMainMsg, 23), (Form)null);
 
                     if (objUser != null)
                     {
@@ -384,7 +384,7 @@ namespace EP {
             if (name.Length == 0)
                 name = "PerformerRef";
 
-            string perfRef_path = WinUtil.MakePath(base_file_name) + "ref\\" + sLang + "\\" + name + ".html";
+            string perfRef_path = Path.Combine(base_file_name, "ref", sLang, name + ".html");
 
             //Verify the Perf. Ref file exists, if not put it in.
             if (!File.Exists(perfRef_path))
@@ -396,12 +396,12 @@ namespace EP {
                 clsAppGlobals.ShowModule(objInstall, this);
                 objInstall.Dispose();
                 // double check to make sure it went there now.
-                perfRef_path = WinUtil.MakePath(base_file_name) + "ref\\" + sLang + "\\" + name + ".html";
+                perfRef_path = Path.Combine(base_file_name, "ref", sLang, name + ".html");
                 if (!File.Exists(perfRef_path))
                 {
                     // English fallback; if even that is absent, the method returns without showing
                     // any window.
-                    perfRef_path = WinUtil.MakePath(base_file_name) + "ref\\eng\\" + name + ".html";	//If not there, always use the English tutorial menu file.
+                    perfRef_path = Path.Combine(base_file_name, "ref", "eng", name + ".html");	//If not there, always use the English tutorial menu file.
                     if (!File.Exists(perfRef_path))
                     {
                         return;
@@ -486,22 +486,22 @@ namespace EP {
             string base_file_name = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
             string sLang = objUIText.GetLangCode();
                 
-            string start_html_path = WinUtil.MakePath(base_file_name) + "tutorial\\" + sLang + "\\" + sParm;
+            string start_html_path = Path.Combine(base_file_name, "tutorial", sLang, sParm);
             // nSharp > 0 means sParm carries an anchor ("page.htm#part"); only the part before '#'
             // is a file name that File.Exists can check. With no '#' or a leading '#', the
             // language path is used unchecked.
             if (nSharp > 0)
             {
-                string start2_html_path = WinUtil.MakePath(base_file_name) + "tutorial\\" + sLang + "\\" + sParm.Substring(0, nSharp);
+                string start2_html_path = Path.Combine(base_file_name, "tutorial", sLang, sParm.Substring(0, nSharp));
                 if (!File.Exists(start2_html_path))
                 {
-                    start2_html_path = WinUtil.MakePath(base_file_name) + "tutorial\\eng\\" + sParm.Substring(0, nSharp);	//If not there, always use the English tutorial menu file.
+                    start2_html_path = Path.Combine(base_file_name, "tutorial", "eng", sParm.Substring(0, nSharp));	//If not there, always use the English tutorial menu file.
                     if (File.Exists(start2_html_path))
                     {
                         // Falls back to the English folder but keeps the full sParm so the anchor
                         // is preserved; if neither file exists the language path stays and
                         // LoadData gets a missing file.
-                        start_html_path = WinUtil.MakePath(base_file_name) + "tutorial\\eng\\" + sParm;
+                        start_html_path = Path.Combine(base_file_name, "tutorial", "eng", sParm);
                     }
                 }
             }
@@ -678,8 +678,8 @@ namespace EP {
             //Build file source
             string base_file_name = Path.GetDirectoryName(Application.ExecutablePath);
             string sLang = objUIText.GetLangCode();
-            string start_html_path = WinUtil.MakePath(base_file_name) + "tutorial\\" + sLang +
-                "\\tutorial_" + sLang + ".htm";
+            string start_html_path = Path.Combine(base_file_name, "tutorial", sLang,
+                "tutorial_" + sLang + ".htm");
 
             //Verify HTML file exists
             if (!File.Exists(start_html_path))
@@ -688,11 +688,11 @@ namespace EP {
                 clsAppGlobals.ShowModule(objInstall, this);
                 objInstall.Dispose();
                 // double check to make sure it went there now.
-                start_html_path = WinUtil.MakePath(base_file_name) + "tutorial\\" + sLang +
-                    "\\tutorial_" + sLang + ".htm";
+                start_html_path = Path.Combine(base_file_name, "tutorial", sLang,
+                    "tutorial_" + sLang + ".htm");
                 if (!File.Exists(start_html_path))
                 {
-                    start_html_path = WinUtil.MakePath(base_file_name) + "tutorial\\eng\\tutorial_eng.htm";	//If not there, always use the English tutorial menu file.
+                    start_html_path = Path.Combine(base_file_name, "tutorial", "eng", "tutorial_eng.htm");	//If not there, always use the English tutorial menu file.
                     if (!File.Exists(start_html_path))
                     {
                         return;

@@ -944,7 +944,7 @@ namespace EP
                     // The earlier setting is put back at the end of this block.
                     bool b = clsEPDesignTools.bDisableCallback;
                     clsEPDesignTools.bDisableCallback = true;
-                    clsEPDesignTools.setPropertyWindow(null, true);
+                    clsEPDesignTools.setPropertyWindow((EPControl.EPForm)null, true);
                     clsEPDesignTools.frmProperty.TopLevel = true;
                     clsEPDesignTools.frmProperty.Owner = this;
                     clsEPDesignTools.frmProperty.SuspendLayout();

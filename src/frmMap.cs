@@ -1626,6 +1626,71 @@ namespace EP
 			loadData();
 		}
 
+		/// <summary>
+		/// Fills the map: an icon for the application and one for every page (a page that is not
+		/// open is out of scope and stands as its temporary page object); a page map adds its own
+		/// page with all its performers instead of a page icon. Then the event links are drawn and
+		/// listed in the tree.
+		/// </summary>
+		public void loadData()
+		{
+			// a reload starts from no icons (Reload removes them) and no links
+			mapLinks.Clear();
+			x0 = 10;
+			y0 = System.Math.Max(80, picSep.Top + picSep.Height + 10);
+			addIcon(frmMain.objApp, true);
+			clsRec rc = frmMain.objMainForm.objPrj.GetAllPages();
+			System.Collections.ArrayList ids = new System.Collections.ArrayList();
+			while (rc.dr.Read()) ids.Add(clsADODB.safeRecInt32(rc.dr, 0));
+			rc.Close();
+			foreach (int id in ids)
+			{
+				EPControl.EPForm page = frmMain.objMainForm.objPageRing.FindPageByID(id);
+				bool bInScope = (page != null);
+				if (page == null) page = frmMain.objMainForm.objPrj.LoadTempPageObject(id);
+				if (page == null) continue;
+				if (!bInScope) frmMain.objMainForm.objPrj.LoadPageEventHandlers(page);
+				if (OwnerPageID > 0 && id == OwnerPageID) loadData(page, bInScope);
+				else addIcon(page, bInScope);
+			}
+			makePageLinks();
+			locateActionOwners();
+			for (int i = 0; i < mapLinks.Count; i++)
+			{
+				LinkLine line = mapLinks[i] as LinkLine;
+				if (line != null) showItemEvents(line);
+			}
+			bLoaded = true;
+			this.Invalidate();
+		}
+
+		/// <summary>
+		/// Adds one icon: the application, or a page (ControlID 0). A page map overrides this to
+		/// add its page with its performers.
+		/// </summary>
+		protected virtual void loadData(EPControl.IPerformer performer, bool bInScope)
+		{
+			addIcon(performer, bInScope);
+		}
+
+		protected MapObject addIcon(EPControl.IPerformer performer, bool bInScope)
+		{
+			if (performer == null) return null;
+			MapObject icon = new MapObject();
+			icon.PageID = (performer is clsApp) ? 0 : performer.ID;
+			icon.ControlID = 0;
+			icon.Image = performer.ImageIcon;
+			icon.ObjName = performer.InstanceName;
+			if (OwnerPageID > 0) icon.ParentID = MapPageID;
+			icon.InScope = bInScope;
+			setObjLocation(icon);
+			icon.Performer = performer;
+			this.Controls.Add(icon);
+			icon.Visible = true;
+			icon.OnLocationChange += new EventHandler(onObjLocationChange);
+			return icon;
+		}
+
 		private void reLoad(object sender, System.EventArgs e)
 		{
 			Reload();

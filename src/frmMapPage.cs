@@ -22,7 +22,7 @@ namespace EP
 		/// Adds an icon for the performer, then recurses into child controls; only when none are
 		/// IPerformer does it fall back to the IPerformerParent items with ID &gt;= 0.
 		/// </summary>
-		private void loadData(IPerformer performer, bool bInScope)
+		protected override void loadData(IPerformer performer, bool bInScope)
 		{
 			if (performer != null)
 			{

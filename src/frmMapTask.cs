@@ -1,5 +1,6 @@
 using System;
 using EPControl;
+using WindowsUtility;
 using System.Windows.Forms;
 
 namespace EP
