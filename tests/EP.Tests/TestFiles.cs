@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+
+namespace EP.Tests
+{
+    /// <summary>A fresh folder under the temp folder, and the program files beside the test assembly.</summary>
+    internal static class TestFiles
+    {
+        public static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "eptest" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static string ProgramFile(string name)
+        {
+            return Path.Combine(Path.GetDirectoryName(typeof(TestFiles).Assembly.Location), name);
+        }
+
+        /// <summary>A copy of a template database (EP.PRJ0, epLib.mdb ...) in a new folder.</summary>
+        public static string CopyOf(string template, string name)
+        {
+            string f = Path.Combine(NewFolder(), name);
+            File.Copy(ProgramFile(template), f);
+            return f;
+        }
+    }
+}
