@@ -538,8 +538,10 @@ namespace EP
 		private bool pick()
 		{
 			ArrayList picked = new ArrayList();
-			foreach (ListViewItem it in lvItems.SelectedItems)
+			foreach (ListViewItem it in lvItems.Items)
 			{
+				if (!it.Selected)
+					continue;
 				TaskActSelect sel = (TaskActSelect)it.Tag;
 				if (sel.IsTask && OnlyActions)
 					continue;
