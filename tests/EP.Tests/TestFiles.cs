@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 
+// The program keeps its state in statics (frmMain, clsAppGlobals): tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EP.Tests
 {
     /// <summary>A fresh folder under the temp folder, and the program files beside the test assembly.</summary>
