@@ -959,8 +959,8 @@ namespace EP
         	
 				if (clsAppGlobals.ShowModule(SaveFile, this) == DialogResult.OK)
 				{
-					string newFile = SaveFile.FileName.ToUpper();
-					if(sPrjFile.ToUpper() != newFile)
+					string newFile = Path.Combine(Path.GetDirectoryName(SaveFile.FileName), Path.GetFileName(SaveFile.FileName).ToUpper());
+					if(sPrjFile.ToUpper() != newFile.ToUpper())
 					{
 						try
 						{
