@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using EP;
 using EPControl;
@@ -43,12 +44,51 @@ namespace EP.Tests
                 EPForm page = main.objPageRing.GetCurPage();
                 Console.WriteLine("run mode " + clsAppGlobals.RunMode + ", run only " + clsAppGlobals.bRunOnly);
                 Console.WriteLine("home page " + (page != null && page.Visible && page.ID == main.objPrj.objPrj.nHomePageID && page.ID != 0));
-                if (args.Length > 1)
+                if (args.Length > 2)
+                {
+                    // Save as: the new name typed into the file dialog, then its Save button.
+                    answer = new Timer();
+                    answer.Interval = 300;
+                    answer.Tick += delegate
+                    {
+                        foreach (Form f in Application.OpenForms)
+                        {
+                            ComboBox name = find(f, c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) as ComboBox;
+                            Button save = find(f, c => c is Button && c.Text == "Save") as Button;
+                            if (f.Modal && name != null && save != null)
+                            {
+                                name.Text = args[2];
+                                save.PerformClick();
+                                return;
+                            }
+                            if (f.Modal && f.GetType().Name == "MessageBoxForm")
+                            {
+                                Console.WriteLine("message " + f.Text);
+                                f.DialogResult = DialogResult.OK;
+                                return;
+                            }
+                        }
+                    };
+                    answer.Start();
+                    Console.WriteLine("saved as " + main.SaveAs() + " " + frmMain.sPrjFile);
+                }
+                else if (args.Length > 1)
                     main.Save();
             }
             Console.Out.Flush();
             Environment.Exit(0);
             return 0;
+        }
+
+        private static Control find(Control parent, Predicate<Control> p)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                Control r = p(c) ? c : find(c, p);
+                if (r != null)
+                    return r;
+            }
+            return null;
         }
     }
 
@@ -60,15 +100,19 @@ namespace EP.Tests
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
             psi.RedirectStandardError = true;
+            StringBuilder sb = new StringBuilder();
             using (Process p = Process.Start(psi))
             {
-                string err = "";
-                p.ErrorDataReceived += (o, e) => err += e.Data + "\n";
+                p.OutputDataReceived += (o, e) => { lock (sb) sb.AppendLine(e.Data); };
+                p.ErrorDataReceived += (o, e) => { lock (sb) sb.AppendLine(e.Data); };
+                p.BeginOutputReadLine();
                 p.BeginErrorReadLine();
-                string s = p.StandardOutput.ReadToEnd();
+                if (!p.WaitForExit(120000))
+                    p.Kill();
                 p.WaitForExit();
-                return s + err;
             }
+            lock (sb)
+                return sb.ToString();
         }
 
         [Fact]
@@ -89,6 +133,18 @@ namespace EP.Tests
             Assert.Contains("run mode True, run only True", s);
             Assert.Contains("home page True", s);
             File.SetAttributes(f, FileAttributes.Normal);
+        }
+
+        [Fact]
+        public void SaveAsCopiesUnderUpperCasedNameInTheChosenFolder()
+        {
+            string dir = TestFiles.NewFolder();
+            string f = Path.Combine(dir, "shop.ezp");
+            File.WriteAllBytes(f, new byte[0]);
+            string s = start(f, "saveas", Path.Combine(dir, "shop2.ezp"));
+            Assert.Contains("saved as True " + Path.Combine(dir, "SHOP2.EZP"), s);
+            Assert.True(File.Exists(Path.Combine(dir, "SHOP2.EZP")));
+            Assert.True(File.Exists(f));
         }
     }
 }
