@@ -884,7 +884,13 @@ namespace Performer
 		public bool Changed
 		{
 			get { return bChanged; }
-			set { bChanged = value; }
+			set
+			{
+				bChanged = value;
+				// A changed performer is a change of the page (or application) that holds it.
+				if (value && objOwner != null && objOwner != this)
+					objOwner.Changed = true;
+			}
 		}
 		public int Count
 		{
