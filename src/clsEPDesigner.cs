@@ -1372,7 +1372,7 @@ namespace EP
 					{
 						if(ctrlDesigners[i].Selected)
 						{
-							sctrls[k] = ctrlDesigners[i].ctrl as IPerformer;
+							sctrls[k] = ctrlDesigners[i].performer;
 							k++;
 						}
 					}
