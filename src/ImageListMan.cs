@@ -50,7 +50,9 @@ namespace EP
 					return idx.ImageIndex;
 			}
 
-			// Not found. Create new
+			// Not found. Create new; a performer without an icon gets the list's first image
+			if ( p.ImageIcon == null )
+				return 0;
 			j = ImgList.Images.Add ( p.ImageIcon, System.Drawing.Color.White );
 
 			// The index from Images.Add is cached, so later performers of the same type reuse one
