@@ -25,6 +25,20 @@ namespace EP
 		/// The descriptor array order must match ID_Name, ID_HomePage and ID_Protected, because
 		/// GetDescObject indexes it by those IDs.
 		/// </summary>
+		// The type's texts, property names and descriptions (the fields of the Iepid region).
+		static clsPrj(){
+			objUIType = new EPControl.clsUIMessages(2, 0, "System", 5900, "Project type");
+			objUIType.SetDefault(0, "Project");
+			objUIType.SetDefault(1, "A project of the application: a group of pages");
+			PROPNames = new string[]{"Name", "HomePage", "Protected"};
+			PROPDescs = new string[]{"Name of the project", "The page shown when the project is opened", "Who may use the project"};
+			objUIProperty = new EPControl.clsUIMessages(PropertyCount, 0, "System", 5902, "Project properties");
+			objUIPropertyDesc = new EPControl.clsUIMessages(PropertyCount, 0, "System", 5905, "Project property descriptions");
+			for(int i = 0; i < PropertyCount; i++){
+				objUIProperty.SetDefault(i, PROPNames[i]);
+				objUIPropertyDesc.SetDefault(i, PROPDescs[i]);
+			}
+		}
 		public clsPrj(){
 			propHomePage.bTemplate = false;
 			propDescs[0] = propName;
