@@ -868,6 +868,8 @@ namespace EP
 					{
 					}
 				}
+				if (DefImg == null)
+					DefImg = new Bitmap(16, 16);
 				return DefImg;
 			}
 			set { instImg = value; }

@@ -634,14 +634,14 @@ namespace EP {
 			dataGrid1.CaptionText = "Action list";
 			// The name column is stretched to the grid's right edge only when a row exists,
 			// because GetCellBounds(0,2) needs row 0.
-			if (dataGrid1.CurrentRowIndex >= 0)
+			if (dataGrid1.CurrentRowIndex >= 0 && ds.Tables["ActionList"].Rows.Count > 0)
 			{
 				dataGrid1.TableStyles[0].GridColumnStyles[2].Width = dataGrid1.Width - dataGrid1.GetCellBounds(0, 2).Left;
 			}
 
 			dataGrid2.SetDataBinding(ds, "ActionList2");
 			dataGrid2.CaptionText = "Action list";
-			if (dataGrid2.CurrentRowIndex >= 0)
+			if (dataGrid2.CurrentRowIndex >= 0 && ds.Tables["ActionList2"].Rows.Count > 0)
 				dataGrid2.TableStyles[0].GridColumnStyles[2].Width = dataGrid2.Width - dataGrid2.GetCellBounds(0, 2).Left;
 		}
 

@@ -702,7 +702,9 @@ namespace EP
 						act = frmMain.objMainForm.objPrj.LoadAction(null, sel.ActID);
 					frmActPerformer dlg = new frmActPerformer();
 					dlg.objLib = objLib;
-					dlg.Start(act, null, this);
+					dlg.NameSet();
+					if (dlg.Start(act, null, this) && objLib == null && act.sName != dlg.objAct.sName)
+						frmMain.objMainForm.UpdateActionName(act.nID, dlg.objAct.sName, true);
 				}
 				refreshSelection();
 			}
