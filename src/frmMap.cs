@@ -1629,8 +1629,8 @@ namespace EP
 		/// <summary>
 		/// Fills the map: an icon for the application and one for every page (a page that is not
 		/// open is out of scope and stands as its temporary page object); a page map adds its own
-		/// page with all its performers instead of a page icon. Then the event links are drawn and
-		/// listed in the tree.
+		/// page with all its performers instead of a page icon. Then the event links are drawn; the
+		/// tree stays empty until a link is clicked.
 		/// </summary>
 		public void loadData()
 		{
@@ -1655,11 +1655,6 @@ namespace EP
 			}
 			makePageLinks();
 			locateActionOwners();
-			for (int i = 0; i < mapLinks.Count; i++)
-			{
-				LinkLine line = mapLinks[i] as LinkLine;
-				if (line != null) showItemEvents(line);
-			}
 			bLoaded = true;
 			this.Invalidate();
 		}

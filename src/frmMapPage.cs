@@ -55,6 +55,16 @@ namespace EP
 						}
 					}
 				}
+				// A page also holds its performers that wrap a control or are no control (Children).
+				EPForm page = performer as EPForm;
+				if (page != null)
+				{
+					IPerformer[] cs = page.Children;
+					for (int j = 0; j < cs.Length; j++)
+					{
+						if (cs[j] != null && cs[j].ID >= 0) { n++; loadData(cs[j], bInScope); }
+					}
+				}
 				if (n == 0)
 				{
 					IPerformerParent p_page = performer as IPerformerParent;
@@ -97,6 +107,8 @@ namespace EP
 				}
 				else
 				{
+					// The grid starts below the separator, where the icons are not hidden by the tree.
+					if (this.ControlY < this.picSep.Top + this.picSep.Height + 10) this.ControlY = this.picSep.Top + this.picSep.Height + 10;
 					x = this.ControlX; y = this.ControlY;
 
 					// Controls fill a grid to the right starting at PagePanelSize + 10, wrapping

@@ -105,7 +105,7 @@ namespace EPControl
 
 		#region fields
 		private int nID = 0;
-		private int nParentID = 0;
+		private int nParentID = -1;
 		private int nPrjID = 0;
 		private int nPageTemplateID = 0;
 		private string sInstanceName = "Page";
