@@ -471,6 +471,10 @@ namespace EP
 			lstProperty.Items.Clear();
 			lstEvent.Items.Clear();
 			lstMethod.Items.Clear();
+			// Delete is offered for an added DLL of performer types (or a type of it), not for the
+			// built-in types.
+			TreeNode nodeDll = treeView1.SelectedNode == null ? null : (treeView1.SelectedNode.Parent ?? treeView1.SelectedNode);
+			btDel.Visible = nodeDll != null && nodeDll.Tag is clsObjNodeType && ((clsObjNodeType)nodeDll.Tag).data is clsTypeAssembly;
 			if (treeView1.SelectedNode != null)
 			{
 				// Every node's Tag must be a clsObjNodeType; the cast throws otherwise.

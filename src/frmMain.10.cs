@@ -722,7 +722,9 @@ namespace EP
                         {
                             dlg.SetCheckingProgress(i*perc);
                             objReg.bAssemblyUsed = false;
-                            objForm = objPrj.LoadPageTemplate(objRec.dr.GetInt32(0));
+                            // Read from the application file: an open page is created anew, so its
+                            // performers report their DLL.
+                            objForm = objPrj.LoadPageTemplateObject(objRec.dr.GetInt32(0));
                             // Event handlers are loaded only when the template itself did not
                             // already use the assembly, since one hit is enough to list the page.
                             if (!objReg.bAssemblyUsed)
@@ -753,6 +755,16 @@ namespace EP
                     }
                     clsAppGlobals.OnLoadableLoad = null;
                 }
+            }
+            // The pages and the application that use the DLL are shown to the user.
+            if (sRet != null)
+            {
+                dlgPerformerUsage dlgUsage = new dlgPerformerUsage();
+                dlgUsage.setFileName(objFile.Filename);
+                for (int k = 0; k < sRet.Length; k++)
+                    dlgUsage.AddItem(sRet[k]);
+                clsAppGlobals.ShowModule(dlgUsage, dlg);
+                dlgUsage.Dispose();
             }
             return sRet;
         }

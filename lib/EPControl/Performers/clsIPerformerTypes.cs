@@ -50,8 +50,8 @@ namespace EPControl
 			string sBad = "";
 			for(int i = 0; i < dlg.FileNames.Length; i++)
 			{
-				// Stored the way the program stores the DLLs beside ep.exe.
-				string path = dlg.FileNames[i].ToLower().Replace("/", "\\");
+				// Stored the way the program stores the DLLs beside ep.exe (frmMain.LoadAssembly).
+				string path = System.IO.Path.GetFullPath(dlg.FileNames[i]);
 				clsTypeAssembly ta = null;
 				try
 				{
@@ -104,11 +104,9 @@ namespace EPControl
 					dlg.Close();
 				}
 			}
+			// The program has shown where the DLL is used.
 			if(users != null && users.Length > 0)
-			{
-				clsAppGlobals.MsgBox(owner, objTA.ToString() + " is used by:\n" + string.Join("\n", users), "Performers");
 				return false;
-			}
 			if(clsAppGlobals.MsgBox(owner, "Remove " + objTA.ToString() + " and its performer types?", "Performers", MessageBoxButtons.YesNo) != DialogResult.Yes)
 				return false;
 			if(clsAppGlobals.OnRemoveAssembly != null)
