@@ -625,8 +625,7 @@ namespace EP
 
 				frm.Left = frm.nLeft;
 				frm.Top = frm.nTop;
-				frm.Width = frm.nWidth;
-				frm.Height = frm.nHeight;
+				frm.ClientSize = new System.Drawing.Size(frm.nWidth, frm.nHeight);
 				if (clsAppGlobals.ShowNonModule(frm) != false)
 				{
 					frm.BringToFront();
@@ -655,8 +654,7 @@ namespace EP
 			setupPage(frm, nInx);
 			frm.Left = frm.nLeft;
 			frm.Top = frm.nTop;
-			frm.Width = frm.nWidth;
-			frm.Height = frm.nHeight;
+			frm.ClientSize = new System.Drawing.Size(frm.nWidth, frm.nHeight);
 			if (clsAppGlobals.ShowNonModule(frm) != false)
 			{
 				frm.BringToFront();
