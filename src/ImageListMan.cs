@@ -51,7 +51,8 @@ namespace EP
 			}
 
 			// Not found. Create new
-			j = ImgList.Images.Add ( p.ImageIcon, System.Drawing.Color.White );
+			// The icons are not in the repository's resources: a type without one gets a blank image.
+			j = ImgList.Images.Add ( p.ImageIcon != null ? p.ImageIcon : new System.Drawing.Bitmap ( 16, 16 ), System.Drawing.Color.White );
 
 			// The index from Images.Add is cached, so later performers of the same type reuse one
 			// image rather than adding another.

@@ -105,6 +105,7 @@ namespace EPControl
 
 		#region fields
 		private int nID = 0;
+		/// <summary>A page has no parent: -1 marks a page (frmMap, frmPrjExplorer); 0 is an application child.</summary>
 		private int nParentID = -1;
 		private int nPrjID = 0;
 		private int nPageTemplateID = 0;
