@@ -23,6 +23,10 @@ namespace EPControl
 		protected override void OnClick(EventArgs e)
 		{
 			base.OnClick(e);
+			// The texts offered are written into the UI text database first, so that they can be
+			// translated there.
+			if(clsAppGlobals.objUIText != null && clsAppGlobals.objUIText.DBOK)
+				clsAppGlobals.objUIText.CheckDefaultText(texts, false);
 			if(clsAppGlobals.OnTranslate != null)
 				clsAppGlobals.OnTranslate(this);
 		}

@@ -75,9 +75,9 @@ namespace EPControl
 			uiForms.SetDefault(13, "File copy errors");
 			uiForms.SetDefault(30, "Delete language");
 			uiForms.SetDefault(50, "Languages");
-			uiForms.SetDefault(51, "Languages not used");
+			uiForms.SetDefault(51, "Move a language between the lists to use it or not");
 			uiForms.SetDefault(52, "Languages used by the application");
-			uiForms.SetDefault(53, "Move a language between the lists to use it or not");
+			uiForms.SetDefault(53, "Languages not used");
 			uiForms.SetDefault(54, "Do you want to delete the selected language?");
 			uiForms.SetDefault(58, "Performer types");
 			uiForms.SetDefault(59, "Properties");
