@@ -226,8 +226,8 @@ namespace EP
 		}
 
 		/// <summary>
-		/// Makes folderOld (with its parents) when it does not exist. True with folderNew the
-		/// folder; false with folderNew holding the error text.
+		/// Makes folderOld (with its parents) when it does not exist. True with folderNew empty
+		/// (callers read it as an error text); false with folderNew holding the error text.
 		/// </summary>
 		public static bool CheckMakeDir(string folderOld, out string folderNew)
 		{
@@ -240,7 +240,7 @@ namespace EP
 			{
 				if (!Directory.Exists(folderOld))
 					Directory.CreateDirectory(folderOld);
-				folderNew = folderOld;
+				folderNew = "";
 				return true;
 			}
 			catch (Exception e)

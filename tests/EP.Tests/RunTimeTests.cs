@@ -77,6 +77,46 @@ namespace EP.Tests
         }
 
         [Fact]
+        public void ReceivedReleaseIsAppliedOverTheApplicationAndBackedUp()
+        {
+            string dir;
+            string app = newApp(out dir);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EP.PRJ0"), app);
+            schedule(dir, dir, "R1");
+            string src = TestFiles.NewFolder();
+            File.WriteAllText(Path.Combine(src, "added.txt"), "from the release");
+            string cab = Path.Combine(dir, "work", "app_R1_2026_12_14_10_00_00_0.cab");
+            string msg;
+            Assert.Equal(0, clsDistribution.MakeCabFile(src, cab, out msg));
+
+            int n;
+            string err;
+            Assert.True(new clsDeltaReceiver().ProcessReleases(out n, out err), err);
+            Assert.Equal("", err);
+            Assert.Equal(1, n);
+            Assert.Equal("from the release", File.ReadAllText(Path.Combine(dir, "added.txt")));
+            Assert.True(File.Exists(Path.Combine(dir, "work", "Backup", Path.GetFileName(cab))));
+            Assert.False(File.Exists(cab));
+            Assert.Equal(new DateTime(2026, 12, 14, 10, 0, 0), new clsScheduleReceiveDelta().LastRelease);
+            Assert.True(Directory.GetFiles(clsDeltaReceiver.AppBackupFolder).Length > 0);
+        }
+
+        [Fact]
+        public void FolderCheckGivesNoErrorTextOnSuccess()
+        {
+            string dir = TestFiles.NewFolder();
+            string msg;
+            Assert.True(clsDistribution.CheckMakeDir(dir, out msg));
+            Assert.Equal("", msg);
+            Assert.True(clsDistribution.CheckMakeDir(Path.Combine(dir, "a", "b"), out msg));
+            Assert.Equal("", msg);
+            Assert.True(Directory.Exists(Path.Combine(dir, "a", "b")));
+            File.WriteAllText(Path.Combine(dir, "f"), "");
+            Assert.False(clsDistribution.CheckMakeDir(Path.Combine(dir, "f", "x"), out msg));
+            Assert.NotEqual("", msg);
+        }
+
+        [Fact]
         public void ReceiverRefusesMissingLanFolderOrReleaseName()
         {
             string dir;
