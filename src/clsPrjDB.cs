@@ -4681,7 +4681,7 @@ namespace EP
                     }
                     if (ba.Length > 2)
                     {
-                        if (ba[2] > (byte)3 && ba[2] < (byte)50)
+                        if (ba[2] >= (byte)3 && ba[2] <= (byte)50)
                         {
                             objConfig.objFormGrid.btGridSize = ba[2];
                         }

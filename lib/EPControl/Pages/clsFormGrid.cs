@@ -11,8 +11,9 @@ namespace EPControl
 	{
 		/// <summary>The distance of the grid points in pixels.</summary>
 		public byte btGridSize = 8;
-		public bool bShowGrid = true;
-		public bool bSnapToGrid = true;
+		/// <summary>Off until the configuration turns them on (clsPrjDB.ReadConfig only ever sets them).</summary>
+		public bool bShowGrid = false;
+		public bool bSnapToGrid = false;
 
 		public clsFormGrid()
 		{

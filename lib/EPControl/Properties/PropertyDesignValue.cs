@@ -37,7 +37,7 @@ namespace EPControl
 		{
 			info.AddValue("bUse", bUse);
 			Type t = objProperties == null ? null : objProperties.GetType();
-			if(t == null || (t.IsSerializable && !(objProperties is System.ComponentModel.Component)))
+			if(t == null || wholeSerializable(objProperties))
 			{
 				info.AddValue("obj", objProperties, typeof(object));
 				return;
@@ -59,7 +59,7 @@ namespace EPControl
 				try
 				{
 					object v = objProperties.getProperty(i, null);
-					if(v != null && v.GetType().IsSerializable)
+					if(v != null && wholeSerializable(v))
 						values[i] = v;
 				}
 				catch(Exception)
@@ -67,6 +67,20 @@ namespace EPControl
 				}
 			}
 			info.AddValue("values", values);
+		}
+		private static bool wholeSerializable(object o)
+		{
+			if(o is System.ComponentModel.Component)
+				return false;
+			try
+			{
+				new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(System.IO.Stream.Null, o);
+				return true;
+			}
+			catch(Exception)
+			{
+				return false;
+			}
 		}
 		protected PropertyDesignValue(SerializationInfo info, StreamingContext context)
 		{
