@@ -10,6 +10,19 @@ namespace EP
 	{
 		#region ExecuteTask
 		/// <summary>
+		/// Under Mono the control whose click started the run keeps the mouse captured until its
+		/// click handler returns; while an action is held at a breakpoint every click would go to
+		/// it. The capture is released so the debugger's buttons and the other windows can be used.
+		/// </summary>
+		private static void releaseMouseCapture(System.Collections.IEnumerable controls)
+		{
+			foreach (Control c in controls)
+			{
+				if (c.Capture) c.Capture = false;
+				releaseMouseCapture(c.Controls);
+			}
+		}
+		/// <summary>
 		/// Runs one task's action list for an event. Nested "run task" actions recurse into this
 		/// method, so nCallLevel tracks nesting depth and must be restored before returning. Every
 		/// exception is routed to NotifyException instead of reaching the event source.
@@ -171,6 +184,7 @@ namespace EP
 						// task at once.
 						if (!OnDebug(taskNotify))
 						{
+							releaseMouseCapture(Application.OpenForms);
 							while (taskNotify.Break)
 							{
 								Application.DoEvents();
@@ -204,6 +218,7 @@ namespace EP
 								}
 								if (!OnDebug(actNotify))
 								{
+									releaseMouseCapture(Application.OpenForms);
 									while (actNotify.Break)
 									{
 										Application.DoEvents();
