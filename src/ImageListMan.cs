@@ -50,9 +50,10 @@ namespace EP
 					return idx.ImageIndex;
 			}
 
-			// Not found. Create new
-			// The icons are not in the repository's resources: a type without one gets a blank image.
-			j = ImgList.Images.Add ( p.ImageIcon != null ? p.ImageIcon : new System.Drawing.Bitmap ( 16, 16 ), System.Drawing.Color.White );
+			// Not found. Create new; a performer without an icon gets the list's first image
+			if ( p.ImageIcon == null )
+				return 0;
+			j = ImgList.Images.Add ( p.ImageIcon, System.Drawing.Color.White );
 
 			// The index from Images.Add is cached, so later performers of the same type reuse one
 			// image rather than adding another.

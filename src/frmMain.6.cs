@@ -625,8 +625,7 @@ namespace EP
 
 				frm.Left = frm.nLeft;
 				frm.Top = frm.nTop;
-				frm.Width = frm.nWidth;
-				frm.Height = frm.nHeight;
+				frm.ClientSize = new System.Drawing.Size(frm.nWidth, frm.nHeight);
 				if (clsAppGlobals.ShowNonModule(frm) != false)
 				{
 					frm.BringToFront();
@@ -655,8 +654,7 @@ namespace EP
 			setupPage(frm, nInx);
 			frm.Left = frm.nLeft;
 			frm.Top = frm.nTop;
-			frm.Width = frm.nWidth;
-			frm.Height = frm.nHeight;
+			frm.ClientSize = new System.Drawing.Size(frm.nWidth, frm.nHeight);
 			if (clsAppGlobals.ShowNonModule(frm) != false)
 			{
 				frm.BringToFront();
@@ -959,8 +957,8 @@ namespace EP
         	
 				if (clsAppGlobals.ShowModule(SaveFile, this) == DialogResult.OK)
 				{
-					string newFile = SaveFile.FileName.ToUpper();
-					if(sPrjFile.ToUpper() != newFile)
+					string newFile = Path.Combine(Path.GetDirectoryName(SaveFile.FileName), Path.GetFileName(SaveFile.FileName).ToUpper());
+					if(sPrjFile.ToUpper() != newFile.ToUpper())
 					{
 						try
 						{
