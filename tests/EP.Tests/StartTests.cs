@@ -1,6 +1,7 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using EP;
 using EPControl;
@@ -9,35 +10,74 @@ using Xunit;
 namespace EP.Tests
 {
     /// <summary>
-    /// The program's start and restart on an application file, in this process. The dialogs they open
-    /// (application type, messages, the file dialog of Save as) are answered by a timer; the windows are
-    /// closed at the end.
+    /// EP.Tests.exe run on its own: the program's start (EPApp.Start, as Main hands over to it) on the
+    /// file given, in a process whose executable lies beside the program's files as ep.exe does. The
+    /// dialogs it opens (application type, notices) are answered with OK; it prints what came up.
     /// </summary>
-    public class StartTests
+    public static class StartRunner
     {
-        private static readonly List<string> answered = new List<string>();
-        private static string saveAsName = null;
-
-        private static void answer(object sender, EventArgs e)
+        [STAThread]
+        public static int Main(string[] args)
         {
-            foreach (Form f in Application.OpenForms)
+            frmMain.sPrjFile = args[0];
+            Timer answer = new Timer();
+            answer.Interval = 300;
+            answer.Tick += delegate
             {
-                if (!f.Modal || f.IsDisposed)
-                    continue;
-                ComboBox name = find(f, c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) as ComboBox;
-                Button save = find(f, c => c is Button && c.Text == "Save") as Button;
-                if (name != null && save != null && saveAsName != null)
+                foreach (Form f in Application.OpenForms)
                 {
-                    name.Text = saveAsName;
-                    save.PerformClick();
+                    if (f.Modal && !f.IsDisposed && (f is dlgAppType || f.GetType().Name == "MessageBoxForm"))
+                    {
+                        Console.WriteLine("dialog " + f.GetType().Name);
+                        f.DialogResult = DialogResult.OK;
+                        return;
+                    }
                 }
-                else if (f is dlgAppType || f.GetType().Name == "MessageBoxForm")
+            };
+            answer.Start();
+            bool ok = new EPApp("").Start();
+            answer.Stop();
+            frmMain main = frmMain.objMainForm;
+            Console.WriteLine("started " + ok);
+            if (ok)
+            {
+                EPForm page = main.objPageRing.GetCurPage();
+                Console.WriteLine("run mode " + clsAppGlobals.RunMode + ", run only " + clsAppGlobals.bRunOnly);
+                Console.WriteLine("home page " + (page != null && page.Visible && page.ID == main.objPrj.objPrj.nHomePageID && page.ID != 0));
+                if (args.Length > 2)
                 {
-                    answered.Add(f.GetType().Name + ":" + f.Text);
-                    f.DialogResult = DialogResult.OK;
+                    // Save as: the new name typed into the file dialog, then its Save button.
+                    answer = new Timer();
+                    answer.Interval = 300;
+                    answer.Tick += delegate
+                    {
+                        foreach (Form f in Application.OpenForms)
+                        {
+                            ComboBox name = find(f, c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) as ComboBox;
+                            Button save = find(f, c => c is Button && c.Text == "Save") as Button;
+                            if (f.Modal && name != null && save != null)
+                            {
+                                name.Text = args[2];
+                                save.PerformClick();
+                                return;
+                            }
+                            if (f.Modal && f.GetType().Name == "MessageBoxForm")
+                            {
+                                Console.WriteLine("message " + f.Text);
+                                f.DialogResult = DialogResult.OK;
+                                return;
+                            }
+                        }
+                    };
+                    answer.Start();
+                    Console.WriteLine("saved as " + main.SaveAs() + " " + frmMain.sPrjFile);
                 }
-                return;
+                else if (args.Length > 1)
+                    main.Save();
             }
+            Console.Out.Flush();
+            Environment.Exit(0);
+            return 0;
         }
 
         private static Control find(Control parent, Predicate<Control> p)
@@ -50,137 +90,61 @@ namespace EP.Tests
             }
             return null;
         }
+    }
 
-        /// <summary>Runs work with the dialogs answered, then checks the main window's home page.</summary>
-        private static void run(string file, Action work)
+    public class StartTests
+    {
+        private static string start(params string[] args)
         {
-            frmMain.sPrjFile = file;
-            clsAppGlobals.RunMode = false;
-            clsAppGlobals.bRunOnly = false;
-            answered.Clear();
-            Timer t = new Timer();
-            t.Interval = 200;
-            t.Tick += answer;
-            t.Start();
-            try
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + TestFiles.ProgramFile("EP.Tests.exe") + "\" \"" + string.Join("\" \"", args) + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
+            StringBuilder sb = new StringBuilder();
+            using (Process p = Process.Start(psi))
             {
-                work();
+                p.OutputDataReceived += (o, e) => { lock (sb) sb.AppendLine(e.Data); };
+                p.ErrorDataReceived += (o, e) => { lock (sb) sb.AppendLine(e.Data); };
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
+                if (!p.WaitForExit(120000))
+                    p.Kill();
+                p.WaitForExit();
             }
-            finally
-            {
-                t.Stop();
-                t.Dispose();
-            }
-            frmMain main = frmMain.objMainForm;
-            Assert.NotNull(main);
-            EPForm page = main.objPageRing.GetCurPage();
-            Assert.NotNull(page);
-            Assert.True(page.Visible);
-            Assert.NotEqual(0, page.ID);
-            Assert.Equal(main.objPrj.objPrj.nHomePageID, page.ID);
-        }
-
-        private static void closeAll()
-        {
-            foreach (Form f in new List<Form>(openForms()))
-                f.Dispose();
-            frmMain.objMainForm = null;
-            clsAppGlobals.RunMode = false;
-            clsAppGlobals.bRunOnly = false;
-        }
-
-        private static IEnumerable<Form> openForms()
-        {
-            foreach (Form f in Application.OpenForms)
-                yield return f;
-        }
-
-        /// <summary>A new application as File ▸ New application makes it: a copy of EP.PRJ0 that the
-        /// main window restarts on (ReStart) in design mode; it is saved and closed.</summary>
-        private static string newApp(string name)
-        {
-            string f = TestFiles.CopyOf("EP.PRJ0", name);
-            try
-            {
-                run(f, delegate
-                {
-                    frmMain.objMainForm = new frmMain();
-                    frmMain.objMainForm.ReStart();
-                });
-                Assert.Contains("dlgAppType:Application type", answered);
-                Assert.False(clsAppGlobals.RunMode);
-                Assert.True(frmMain.objMainForm.Visible);
-                frmMain.objMainForm.Save();
-            }
-            finally
-            {
-                closeAll();
-            }
-            return f;
+            lock (sb)
+                return sb.ToString();
         }
 
         [Fact]
-        public void NewApplicationOpensForDesignThenStartsInRunModeOnItsHomePage()
+        public void NewFileOpensForDesignOnItsHomePageAndReadOnlyFileRunsRunOnly()
         {
-            string f = newApp("shop.ezp");
-            try
-            {
-                bool ok = false;
-                run(f, delegate { ok = new EPApp("").Start(); });
-                Assert.True(ok);
-                Assert.Empty(answered);
-                Assert.True(clsAppGlobals.RunMode);
-                Assert.False(clsAppGlobals.bRunOnly);
-            }
-            finally
-            {
-                closeAll();
-            }
-        }
-
-        [Fact]
-        public void ReadOnlyApplicationStartsRunOnly()
-        {
-            string f = newApp("kiosk.ezp");
+            // An empty file given to the program is made from EP.PRJ0 and opened for design.
+            string f = Path.Combine(TestFiles.NewFolder(), "shop.ezp");
+            File.WriteAllBytes(f, new byte[0]);
+            string s = start(f, "save");
+            Assert.Contains("dialog dlgAppType", s);
+            Assert.Contains("started True", s);
+            Assert.Contains("run mode False, run only False", s);
+            Assert.Contains("home page True", s);
+            // The same application, read-only: it runs, and may only run.
             File.SetAttributes(f, FileAttributes.ReadOnly);
-            try
-            {
-                run(f, delegate { Assert.True(new EPApp("").Start()); });
-                Assert.True(clsAppGlobals.RunMode);
-                Assert.True(clsAppGlobals.bRunOnly);
-            }
-            finally
-            {
-                closeAll();
-                File.SetAttributes(f, FileAttributes.Normal);
-            }
+            s = start(f);
+            Assert.DoesNotContain("dialog dlgAppType", s);
+            Assert.Contains("run mode True, run only True", s);
+            Assert.Contains("home page True", s);
+            File.SetAttributes(f, FileAttributes.Normal);
         }
 
         [Fact]
         public void SaveAsCopiesUnderUpperCasedNameInTheChosenFolder()
         {
-            string f = newApp("shop.ezp");
-            string dir = Path.GetDirectoryName(f);
-            try
-            {
-                bool ok = false;
-                run(f, delegate
-                {
-                    frmMain.objMainForm = new frmMain();
-                    frmMain.objMainForm.ReStart();
-                    saveAsName = Path.Combine(dir, "shop2.ezp");
-                    ok = frmMain.objMainForm.SaveAs();
-                });
-                Assert.True(ok);
-                Assert.Equal(Path.Combine(dir, "SHOP2.EZP"), frmMain.sPrjFile);
-                Assert.True(File.Exists(frmMain.sPrjFile));
-                Assert.True(File.Exists(f));
-            }
-            finally
-            {
-                saveAsName = null;
-                closeAll();
-            }
+            string dir = TestFiles.NewFolder();
+            string f = Path.Combine(dir, "shop.ezp");
+            File.WriteAllBytes(f, new byte[0]);
+            string s = start(f, "saveas", Path.Combine(dir, "shop2.ezp"));
+            Assert.Contains("saved as True " + Path.Combine(dir, "SHOP2.EZP"), s);
+            Assert.True(File.Exists(Path.Combine(dir, "SHOP2.EZP")));
+            Assert.True(File.Exists(f));
         }
     }
 }

@@ -49,12 +49,6 @@ namespace EPControl
 			lock (hotKeys)
 			{
 				Keys key = p4 & Keys.KeyCode;
-				for (int i = hotKeys.Count - 1; i >= 0; i--)
-				{
-					// As on Windows, a hot key goes with the window it was registered for.
-					if (Control.FromHandle(((HotKey)hotKeys[i]).hWnd) == null)
-						hotKeys.RemoveAt(i);
-				}
 				for (int i = 0; i < hotKeys.Count; i++)
 				{
 					HotKey h = (HotKey)hotKeys[i];
