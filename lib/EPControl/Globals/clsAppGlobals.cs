@@ -267,6 +267,17 @@ namespace EPControl
 				owner = null;
 			if(owner != null && owner.TopMost)
 				objDlg.TopMost = true;
+			if(owner != null && objDlg.StartPosition == FormStartPosition.CenterParent)
+			{
+				// Centred on the owner but kept inside the owner's screen, as Windows places it
+				// (Mono does not keep it there: over the 1x1 design-mode main window it lands off-screen).
+				System.Drawing.Rectangle scr = Screen.FromControl(owner).WorkingArea;
+				int x = owner.Left + (owner.Width - objDlg.Width) / 2;
+				int y = owner.Top + (owner.Height - objDlg.Height) / 2;
+				objDlg.StartPosition = FormStartPosition.Manual;
+				objDlg.Location = new System.Drawing.Point(Math.Max(scr.Left, Math.Min(x, scr.Right - objDlg.Width)),
+					Math.Max(scr.Top, Math.Min(y, scr.Bottom - objDlg.Height)));
+			}
 			lock(openDialogs)
 			{
 				openDialogs.Add(objDlg);
