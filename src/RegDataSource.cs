@@ -58,6 +58,15 @@ namespace EP
             SetRegValue(VAL_Type, tp);
             SetRegValue(VAL_AllowTop, cnn.AllowTop);
             SetRegValue(VAL_AllowNameSep, (int)cnn.Delimeter);
+            // The default string (ID 0) and its passwords are the key's own values, where
+            // GetConnectionString reads them.
+            SetRegValue(VAL_String, cnn.GetString());
+            StringBuilder sb0 = new StringBuilder(60);
+            WindowsUtility.WinUtil.EncryptString(KEY_Encrypt, cnn.GetUserPass(), sb0);
+            SetRegValue(VAL_UserPass, sb0.ToString());
+            sb0 = new StringBuilder(60);
+            WindowsUtility.WinUtil.EncryptString(KEY_Encrypt, cnn.GetDBPass(), sb0);
+            SetRegValue(VAL_DbPass, sb0.ToString());
             string skName = "ID";
             string str;
             RegistryKey srk;

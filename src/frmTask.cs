@@ -702,7 +702,7 @@ namespace EP {
 				// is stored with a negative id, so it is negated back before lookup.
 				if (bIsElse)
 				{
-					if (dataGrid2.CurrentRowIndex >= 0)
+					if (dataGrid2.CurrentRowIndex >= 0 && dataGrid2.CurrentRowIndex < ds.Tables["ActionList2"].Rows.Count)
 					{
 						DataRow dr = ds.Tables["ActionList2"].Rows[dataGrid2.CurrentRowIndex];
 						int id = (int)(dr[0]);
@@ -715,7 +715,7 @@ namespace EP {
 				}
 				else
 				{
-					if (dataGrid1.CurrentRowIndex >= 0)
+					if (dataGrid1.CurrentRowIndex >= 0 && dataGrid1.CurrentRowIndex < ds.Tables["ActionList"].Rows.Count)
 					{
 						DataRow dr = ds.Tables["ActionList"].Rows[dataGrid1.CurrentRowIndex];
 						int id = (int)(dr[0]);

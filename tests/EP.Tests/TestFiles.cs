@@ -18,7 +18,8 @@ namespace EP.Tests
 
         public static string ProgramFile(string name)
         {
-            return Path.Combine(Path.GetDirectoryName(typeof(TestFiles).Assembly.Location), name);
+            // CodeBase: the test runner loads a shadow copy of the assembly, without the program files
+            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(TestFiles).Assembly.CodeBase).LocalPath), name);
         }
 
         /// <summary>A copy of a template database (EP.PRJ0, epLib.mdb ...) in a new folder.</summary>
