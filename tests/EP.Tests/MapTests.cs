@@ -126,6 +126,44 @@ namespace EP.Tests
 			map.Dispose();
 		}
 
+		[Fact]
+		public void IconPlacesAreKeptPerMapAndUnusablePlacesAreNotUsed()
+		{
+			clsPrjDB db = makeApp();
+			// The page map keeps the button's place under its page, apart from the application map.
+			frmMapPage pm = new frmMapPage();
+			pm.RestoreSize(page2);
+			pm.loadData();
+			MapObject b = icon(pm, page2, 1);
+			b.Left = 400; b.Top = 300;
+			db.SaveMapObjLocation(b);
+			int x, y;
+			db.GetMapObjPos(page2, page2, 1, out x, out y);
+			Assert.Equal(400, x);
+			db.GetMapObjPos(page2, 1, out x, out y);
+			Assert.Equal(-1, x);
+
+			// A place above the tree or beyond 6000 is not used: the icon is laid out again.
+			LinkedMap map = new LinkedMap();
+			map.RestoreSize(-1);
+			map.loadData();
+			MapObject p1 = icon(map, page1, 0), p2 = icon(map, page2, 0);
+			p1.Left = 50; p1.Top = 5;
+			db.SaveMapObjLocation(p1);
+			p2.Left = 7000; p2.Top = 300;
+			db.SaveMapObjLocation(p2);
+			LinkedMap again = new LinkedMap();
+			again.RestoreSize(-1);
+			again.loadData();
+			Assert.True(icon(again, page1, 0).Top >= 150);
+			Assert.NotEqual(7000, icon(again, page2, 0).Left);
+			frmMapPage pm2 = new frmMapPage();
+			pm2.RestoreSize(page2);
+			pm2.loadData();
+			Assert.Equal(300, icon(pm2, page2, 1).Top);
+			pm.Dispose(); map.Dispose(); again.Dispose(); pm2.Dispose();
+		}
+
 		static object member(object o, string name, params object[] args)
 		{
 			System.Reflection.BindingFlags bf = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public;
