@@ -84,6 +84,14 @@ namespace EP
 			}
 		}
 
+		/// <summary>A reload lays out the icons without a stored place from the grid's start again.</summary>
+		public override void Reload()
+		{
+			ControlX = 120;
+			ControlY = 30;
+			base.Reload();
+		}
+
 		protected override void setObjLocation(MapObject obj)
 		{
 			int x, y;

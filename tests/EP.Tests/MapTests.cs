@@ -123,6 +123,10 @@ namespace EP.Tests
 				MapObject o = c as MapObject;
 				if (o != null) Assert.True(o.Top > 150, o.ObjName + " lies under the tree at " + o.Top);
 			}
+			// A reload (after linking or removing a handler) puts the icons back where they were.
+			int left = icon(map, page2, 1).Left;
+			map.Reload();
+			Assert.Equal(left, icon(map, page2, 1).Left);
 			map.Dispose();
 		}
 
