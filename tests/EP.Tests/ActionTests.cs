@@ -206,6 +206,36 @@ namespace EP.Tests
 			Assert.Null(db.GetEventsByAction(id, true));
 		}
 
+		private static bool RunsThen(params object[] conds)
+		{
+			BoolValue b = new BoolValue();
+			for (int i = 0; i < conds.Length; i += 4)
+				b.Add((enumLogicJoin)conds[i], conds[i + 1], (enumLogicType2)conds[i + 2], conds[i + 3]);
+			clsTask t = new clsTask();
+			t.SetEnabler(b);
+			t.SetEnabler(BoolValue.FromBytes(t.WriteController()));
+			return t.Enabled;
+		}
+
+		/// <summary>The branch a task runs: comparisons by value kind, AND binding before OR, missing values.</summary>
+		[Fact]
+		public void TaskConditionPicksTheBranch()
+		{
+			enumLogicJoin A = enumLogicJoin.And, O = enumLogicJoin.Or;
+			Assert.True(RunsThen(A, "10", enumLogicType2.eGT, "9"));
+			Assert.False(RunsThen(A, "abc", enumLogicType2.eGT, "abd"));
+			Assert.True(RunsThen(A, "abc", enumLogicType2.eContains, "b"));
+			Assert.True(RunsThen(A, "", enumLogicType2.eEmpty, null));
+			Assert.False(RunsThen(A, "x", enumLogicType2.eEmpty, null));
+			Assert.False(RunsThen(A, "go", enumLogicType2.eEQ, "go", A, "a", enumLogicType2.eEQ, "b"));
+			Assert.True(RunsThen(A, "go", enumLogicType2.eEQ, "stop", O, "a", enumLogicType2.eEQ, "a"));
+			Assert.True(RunsThen(A, "go", enumLogicType2.eEQ, "go", O, "a", enumLogicType2.eEQ, "b", A, "c", enumLogicType2.eEQ, "c"));
+			Assert.False(RunsThen(A, "go", enumLogicType2.eEQ, "stop", A, "x", enumLogicType2.eEQ, "x", O, "a", enumLogicType2.eEQ, "b"));
+			Assert.True(RunsThen(A, null, enumLogicType2.eNE, "x"));
+			Assert.False(RunsThen(A, null, enumLogicType2.eEQ, "x"));
+			Assert.True(new clsTask().Enabled);
+		}
+
 		/// <summary>
 		/// A connection saved as the connection dialog saves it (project and this computer's registry)
 		/// comes back whole when a running application loads it.
