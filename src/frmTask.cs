@@ -515,6 +515,8 @@ namespace EP {
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Action list";
 			this.Resize += new System.EventHandler(this.frmTask_Resize);
+			// laid out again once shown: Mono scales the controls to the font after the first Resize
+			this.Load += new System.EventHandler(this.frmTask_Resize);
 			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.frmTask_MouseDown);
 			((System.ComponentModel.ISupportInitialize)(this.dataGrid1)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.dataGrid2)).EndInit();
