@@ -18,7 +18,8 @@ namespace EP.Tests
 
         public static string ProgramFile(string name)
         {
-            return Path.Combine(Path.GetDirectoryName(typeof(TestFiles).Assembly.Location), name);
+            // CodeBase: the test assembly runs from a shadow copy that holds nothing else.
+            return Path.Combine(Path.GetDirectoryName(new Uri(typeof(TestFiles).Assembly.CodeBase).LocalPath), name);
         }
 
         /// <summary>A copy of a template database (EP.PRJ0, epLib.mdb ...) in a new folder.</summary>
