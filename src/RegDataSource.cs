@@ -134,7 +134,8 @@ namespace EP
                         catch
                         {
                         }
-                        if (id > 0)
+                        // SaveConnectionString writes the string of index 0 to "ID0" too.
+                        if (id > 0 || s == "0")
                         {
                             RegistryKey srk = GetSubKey(sks[i], false);
                             if (srk != null)

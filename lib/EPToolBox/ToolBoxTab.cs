@@ -147,7 +147,9 @@ namespace EPToolBox
 			items.Clear();
 			nSelected = -1;
 			nScroll = 0;
-			Refresh();
+			// Every tab starts with the pointer (item 0), which places nothing; the tabs' own items
+			// follow it.
+			AddItem(new ToolBoxItem(null, "Pointer", -1));
 		}
 
 		/// <summary>

@@ -73,7 +73,9 @@ namespace EP.Tests
             clsAppGlobals.RunMode = true;
             try
             {
-                Assert.Equal("Shop", main.GetDBConnections()[0].Name);
+                EPConnectionString run = main.GetDBConnections()[0];
+                Assert.Equal("Shop", run.Name);
+                Assert.Equal(c.GetString(), run.GetString());
             }
             finally
             {
