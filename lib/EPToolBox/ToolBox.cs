@@ -531,7 +531,9 @@ namespace EPToolBox
 				{
 					ToolBoxItem item = downItem;
 					downItem = null;
-					DoDragDrop(CreateDragData(item), DragDropEffects.Copy | DragDropEffects.Move);
+					// The pointer has nothing to place.
+					if (item.Object != null)
+						DoDragDrop(CreateDragData(item), DragDropEffects.Copy | DragDropEffects.Move);
 					return;
 				}
 			}
