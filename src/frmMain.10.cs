@@ -810,6 +810,21 @@ namespace EP
                 LoadAssembly(fNames[i]);
                 Application.DoEvents();
             }
+            // The DLLs of performer types added to the application (Project > Performer types)
+            // from elsewhere.
+            System.Collections.ArrayList added = new System.Collections.ArrayList();
+            clsRec objRec = objPrj.LoadAssemblies();
+            while (objRec.dr.Read())
+            {
+                if (objLoadables.FindAssemblyByID(objRec.dr.GetInt32(0)) < 0)
+                    added.Add(clsAssemblyReg.ResolvePath(objRec.dr.GetString(1)));
+            }
+            objRec.Close();
+            foreach (string sFile in added)
+            {
+                if (sFile != null)
+                    LoadAssembly(sFile);
+            }
         }
 
         /// <summary>
