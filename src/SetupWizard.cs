@@ -70,7 +70,7 @@ namespace EP
                 Title = "Application Setup";
             GUID = reg.GetRegValueString(ITEM_GUID);
             // A GUID is made once and stored, so later runs and rebuilt packages reuse it.
-            if (GUID == null || GUID.Length == 0)
+            if (GUID.Length == 0)
             {
                 GUID = System.Guid.NewGuid().ToString();
                 reg.SetRegValue(ITEM_GUID, GUID);

@@ -70,13 +70,13 @@ namespace WindowsUtility
 		}
 
 		/// <summary>
-		/// null when the value is absent.
+		/// "" when the value is absent (callers such as SetupWizard use the text as it comes).
 		/// </summary>
 		public string GetRegValueString(string name)
 		{
 			object v = GetValue(name);
 			if (v == null)
-				return null;
+				return "";
 			return v.ToString();
 		}
 
