@@ -34,7 +34,7 @@ namespace EP.Tests
             public void Upgrade(string f) { UpgradeDB(f); }
         }
 
-        /// <summary>The program's loading of the DLLs beside it, which holds the test assembly and its TestTable.</summary>
+        /// <summary>The program's loading of the DLLs beside it, among them TestPerformers.dll with its TestTable.</summary>
         internal static clsTypeAssembly LoadTestTypes(frmMain main)
         {
             main.LoadAssemblies(null);

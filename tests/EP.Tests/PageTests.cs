@@ -1,7 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
-using System.IO;
-using Microsoft.CSharp;
 using System.Drawing;
 using System.Windows.Forms;
 using EP;
@@ -10,12 +7,6 @@ using Xunit;
 
 namespace EP.Tests
 {
-    /// <summary>A performer type of the tests: a wrapped label.</summary>
-    public class TestLabelPerformer : Performer.Performer
-    {
-        public TestLabelPerformer() : base(0, null, new Label()) { }
-    }
-
     /// <summary>
     /// Pages: made, saved and read back through clsPrjDB (jobs 9, 13), snapshots for undo/redo and
     /// copy/paste (job 15), and the performer types registered from DLLs (frmMain.LoadAssemblies).
@@ -109,18 +100,13 @@ namespace EP.Tests
         [Fact]
         public void PerformerTypesOfDllsBesideTheProgramAreRegistered()
         {
-            // A DLL of performer types beside the program, as a user adds one.
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            CompilerParameters cp = new CompilerParameters(new string[] { "System.dll", "System.Windows.Forms.dll",
-                Path.Combine(dir, "EPControl.dll"), Path.Combine(dir, "Performer.dll") }, Path.Combine(dir, "TestPerformers.dll"));
-            CompilerResults cr = new CSharpCodeProvider().CompileAssemblyFromSource(cp,
-                "namespace TestPerformers { public class TestLabel : Performer.Performer { public TestLabel() : base(0, null, new System.Windows.Forms.Label()) { } } }");
-            Assert.Empty(cr.Errors);
             frmMain f = new frmMain();
             f.objPrj.Open(TestFiles.CopyOf("EP.PRJ0", "app.ezp"));
             Assert.True(f.LoadAssemblies(null));
-            Assert.Contains(clsToolList.ControlTypes, ct => ct.obj != null && ct.obj.GetType().FullName == "TestPerformers.TestLabel");
             int a, t;
+            // TestPerformers.dll lies beside the program.
+            Assert.True(clsAppGlobals.PerformerFactory.FindType(typeof(TestLabelPerformer), out a, out t));
+            Assert.Contains(clsToolList.ControlTypes, ct => ct.obj is TestLabelPerformer);
             // The wrapper itself and pages are not performer types of the toolbox.
             Assert.False(clsAppGlobals.PerformerFactory.FindType(typeof(Performer.Performer), out a, out t));
             Assert.False(clsAppGlobals.PerformerFactory.FindType(typeof(EPForm), out a, out t));

@@ -5,7 +5,13 @@ using EPControl;
 
 namespace EP.Tests
 {
-    /// <summary>A performer type of the test assembly: a data table bound to database connection 1.</summary>
+    /// <summary>A performer type of the tests: a wrapped label.</summary>
+    public class TestLabelPerformer : Performer.Performer
+    {
+        public TestLabelPerformer() : base(0, null, new Label()) { }
+    }
+
+    /// <summary>A performer type of the tests: a data table bound to database connection 1.</summary>
     public class TestTable : Label, IPerformer, IDataBinder
     {
         private clsPropertyDesc[] props = { new clsPropertyDesc(0, false, 1) };
