@@ -32,8 +32,26 @@ namespace EP
 		{
 			get
 			{
-				return Path.Combine(frmLib.LibDir(), Filename + ".eplib");
+				return FileIn(frmLib.LibDir(), Filename);
 			}
+		}
+
+		/// <summary>
+		/// The library file of a name in folder dir. Names are listed in upper case (Load Lib) while
+		/// the file keeps its own spelling, which matters where file names are case-sensitive.
+		/// </summary>
+		public static string FileIn(string dir, string name)
+		{
+			string f = Path.Combine(dir, name + ".eplib");
+			if(!File.Exists(f) && Directory.Exists(dir))
+			{
+				foreach(string g in Directory.GetFiles(dir, "*.eplib"))
+				{
+					if(string.Compare(Path.GetFileName(g), Path.GetFileName(f), StringComparison.OrdinalIgnoreCase) == 0)
+						return g;
+				}
+			}
+			return f;
 		}
 
 		/// <summary>

@@ -476,7 +476,7 @@ namespace EP
 		private string libFile( string name)
 		{
 			// e.g. Lib folder + "\Parts.eplib" for name "Parts".
-			return Path.Combine( sDir, name + ".eplib");
+			return LibItem.FileIn( sDir, name);
 		}
 
 		private void save()
