@@ -308,7 +308,7 @@ namespace EP
 										}
 									}
 								}
-								performer = findPerformer(acd.nPageID, acd.nPerformerID, bShowPage, bLoadPage);
+								performer = findPerformer(acd.nPageID, acd.nPerformerID, bLoadPage, bShowPage);
 								if (performer != null)
 								{
 									if (logActs)

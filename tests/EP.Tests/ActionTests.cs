@@ -206,6 +206,58 @@ namespace EP.Tests
 			Assert.Null(db.GetEventsByAction(id, true));
 		}
 
+		/// <summary>
+		/// Job 40: in run mode a handler whose action is Page2's Show opens Page2 and shows it; with the
+		/// application's LogActions flag on, entering run mode opens the action log and the action is written.
+		/// </summary>
+		[Fact]
+		public void HandlerShowsItsPageAndIsLoggedWhenTheAppSaysSo()
+		{
+			clsPrjDB db = OpenCopy();
+			int page2 = db.CreatePage(1).pageID;
+			clsAction act = new clsAction();
+			act.sName = "ShowPage2";
+			act.PrjID = 1;
+			act.nPageID = page2;
+			clsMethodParams mp = new clsMethodParams();
+			mp.setMethod(((IPerformer)db.readPageObj(page2)).getMethod(0));
+			mp.HookAction(act);
+			db.SaveAction(act);
+			int id = db.CreateTask(1, "Open");
+			db.AddAction2task(id, act.nID, false, false);
+			db.SaveEventHandler(7, 0, 6, id, (byte)enumTask.SubTask);
+
+			string dir = TestFiles.NewFolder();
+			frmMain main = new frmMain();
+			main.objPrj = db;
+			frmMain.objMainForm = main;
+			frmMain.objApp = new clsApp();
+			((IProperties)frmMain.objApp).setProperty(clsApp.ID_LogActions, null, true);
+			clsAppGlobals.sAppFolder = dir;
+			clsAppGlobals.sAppName = "app";
+			bool run = clsAppGlobals.RunMode, started = clsAppGlobals.bOnStartedFired;
+			clsAppGlobals.RunMode = true;
+			clsAppGlobals.bOnStartedFired = true;
+			EPForm shown;
+			try
+			{
+				main.SetDesignMode(true);
+				main.ExecuteTask(db.LoadEventHandler(false, id), null, null, 6, null);
+				shown = main.objPageRing.FindPageByID(page2);
+				frmMain.objApp.CloseLog();
+			}
+			finally
+			{
+				clsAppGlobals.RunMode = run;
+				clsAppGlobals.bOnStartedFired = started;
+			}
+			Assert.NotNull(shown);
+			Assert.True(shown.Visible);
+			shown.Close();
+			string[] lines = File.ReadAllLines(Path.Combine(dir, "app_actions.log"));
+			Assert.EndsWith("\t" + shown.InstanceName + "\tShowPage2", lines[lines.Length - 1]);
+		}
+
 		private static bool RunsThen(params object[] conds)
 		{
 			BoolValue b = new BoolValue();
