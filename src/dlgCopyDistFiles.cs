@@ -653,12 +653,13 @@ namespace EP
 				{
 					objFile.nFileID = -1;
 				}
-				if (objFile.nFileID > 0)
-				{
-					// Only existing records take the current source time, which is then written
-					// back on copy.
-					objFile.dt = File.GetLastWriteTimeUtc(sFile);
-				}
+			}
+			if (objFile.nFileID >= 0)
+			{
+				// A file that is copied, new (full release or delta) or changed, takes the current
+				// source time, which is then written back on copy; a new record with no time would
+				// be sent again by every later delta.
+				objFile.dt = File.GetLastWriteTimeUtc(sFile);
 			}
 		}
 

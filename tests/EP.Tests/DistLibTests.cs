@@ -109,6 +109,48 @@ namespace EP.Tests
             Assert.Equal("cab", File.ReadAllText(Path.Combine(lan, "shop_lan_1.cab")));
         }
 
+        [Fact]
+        public void DeltaAfterFullReleaseCopiesOnlyTheChangedFileAndRecordsIt()
+        {
+            string dir = TestFiles.NewFolder(), full = TestFiles.NewFolder(), delta = TestFiles.NewFolder();
+            frmMain.sPrjFile = Path.Combine(dir, "shop.ezp");
+            string a = Path.Combine(dir, "a.png"), b = Path.Combine(dir, "b.png");
+            File.WriteAllText(a, "a");
+            File.WriteAllText(b, "b");
+            File.SetLastWriteTimeUtc(a, DateTime.UtcNow.AddHours(-1));
+            File.SetLastWriteTimeUtc(b, DateTime.UtcNow.AddHours(-1));
+            string err, name = "";
+            bool copied;
+            // the full release, as dlgDistFull makes it
+            clsDBDist db = new clsDBDist();
+            Assert.Equal(0, db.Open("FullDistribution", full, out err));
+            db.ClearFiles();
+            dlgCopyDistFiles copy = new dlgCopyDistFiles();
+            copy.sFolder1 = full + Path.DirectorySeparatorChar;
+            copy.SetDeltaDB(db, false);
+            Assert.True(copy.CopyFile(a, ref name, out copied) && copied);
+            Assert.True(copy.CopyFile(b, ref name, out copied) && copied);
+            Assert.True(db.FileExists(a) && db.FileExists(b));
+            // only b changes; the delta release, as clsDeltaRelease.MakeDistribution makes it
+            File.SetLastWriteTimeUtc(b, DateTime.UtcNow);
+            clsDeltaRelease rel = db.CreateNewRelease("lan");
+            db.SetTartgetID(rel.nID);
+            db.ResetDelta();
+            copy = new dlgCopyDistFiles();
+            copy.sFolder1 = delta + Path.DirectorySeparatorChar;
+            copy.SetDeltaDB(db, true);
+            Assert.True(copy.CopyFile(a, ref name, out copied));
+            Assert.False(copied);
+            Assert.True(copy.CopyFile(b, ref name, out copied) && copied);
+            db.UpdateFileDates();
+            Assert.Equal(new[] { "b.png" }, Array.ConvertAll(Directory.GetFiles(delta, "*", SearchOption.AllDirectories), Path.GetFileName));
+            // recorded: a second delta finds nothing changed
+            db.ResetDelta();
+            Assert.True(copy.CopyFile(b, ref name, out copied));
+            Assert.False(copied);
+            db.Close();
+        }
+
         private class CdSetup : SetupWizard
         {
             public void WriteCom(DistFolder folder)
