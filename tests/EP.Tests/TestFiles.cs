@@ -3,6 +3,7 @@ using System.IO;
 
 // The program keeps its state in statics (frmMain, clsAppGlobals): tests run one at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: EP.Tests.CleanSlate]
 
 namespace EP.Tests
 {
@@ -28,6 +29,30 @@ namespace EP.Tests
             string f = Path.Combine(NewFolder(), name);
             File.Copy(ProgramFile(template), f);
             return f;
+        }
+    }
+}
+
+namespace EP.Tests
+{
+    /// <summary>
+    /// After each test its windows go: a main window left behind keeps its timers (the unlicensed notice,
+    /// delta receiving), which would tick inside a later test's dialogs.
+    /// </summary>
+    public sealed class CleanSlateAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+    {
+        public override void After(System.Reflection.MethodInfo methodUnderTest)
+        {
+            System.Collections.Generic.List<System.Windows.Forms.Form> open = new System.Collections.Generic.List<System.Windows.Forms.Form>();
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                open.Add(f);
+            if (EP.frmMain.objMainForm != null)
+                open.Add(EP.frmMain.objMainForm);
+            EP.frmMain.objMainForm = null;
+            foreach (System.Windows.Forms.Form f in open)
+            {
+                try { f.Dispose(); } catch { }
+            }
         }
     }
 }
