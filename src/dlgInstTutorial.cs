@@ -1,26 +1,19 @@
 // dlgInstTutorial: installs help pages that are missing (File > Install Tutorial; Help > Tutorial
 // or a performer reference when its page is not there) from a CAB file into the program's folder.
 using System;
-using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using EPControl;
 
 namespace EP
 {
-	public class dlgInstTutorial : System.Windows.Forms.Form
+	public class dlgInstTutorial : dlgInstFile
 	{
-		private System.Windows.Forms.Label lblInfo;
-		private System.Windows.Forms.TextBox txtFile;
-		private System.Windows.Forms.Button btBrowse;
-		private System.Windows.Forms.Button btInstall;
-		private System.Windows.Forms.Button btCancel;
-		private System.ComponentModel.Container components = null;
-		private clsUIMessages objMsg = new clsUIMessages(6, 0, "System", 7500, "Install help");
+		/// <summary>The CAB file of help pages offered; the tutorial when not set.</summary>
+		private string sFilename = "Tutorial.cab";
 
-		public dlgInstTutorial()
+		public dlgInstTutorial() : base(new clsUIMessages(6, 0, "System", 7500, "Install help"))
 		{
-			InitializeComponent();
 			objMsg.SetDefault(0, "Install help");
 			objMsg.SetDefault(1, "The help pages are not installed. Install them from this CAB file:");
 			objMsg.SetDefault(2, "Install");
@@ -30,100 +23,9 @@ namespace EP
 			SetUIText();
 		}
 
-		protected override void Dispose(bool disposing)
+		protected override void SetUIText()
 		{
-			if (disposing)
-			{
-				if (components != null)
-				{
-					components.Dispose();
-				}
-			}
-			base.Dispose(disposing);
-		}
-
-		#region Windows Form Designer generated code
-		private void InitializeComponent()
-		{
-			this.lblInfo = new System.Windows.Forms.Label();
-			this.txtFile = new System.Windows.Forms.TextBox();
-			this.btBrowse = new System.Windows.Forms.Button();
-			this.btInstall = new System.Windows.Forms.Button();
-			this.btCancel = new System.Windows.Forms.Button();
-			this.SuspendLayout();
-			//
-			// lblInfo
-			//
-			this.lblInfo.Location = new System.Drawing.Point(8, 8);
-			this.lblInfo.Name = "lblInfo";
-			this.lblInfo.Size = new System.Drawing.Size(400, 32);
-			this.lblInfo.TabIndex = 0;
-			//
-			// txtFile
-			//
-			this.txtFile.Location = new System.Drawing.Point(8, 44);
-			this.txtFile.Name = "txtFile";
-			this.txtFile.Size = new System.Drawing.Size(376, 20);
-			this.txtFile.TabIndex = 1;
-			//
-			// btBrowse
-			//
-			this.btBrowse.Location = new System.Drawing.Point(384, 44);
-			this.btBrowse.Name = "btBrowse";
-			this.btBrowse.Size = new System.Drawing.Size(24, 20);
-			this.btBrowse.TabIndex = 2;
-			this.btBrowse.Text = "...";
-			this.btBrowse.Click += new System.EventHandler(this.btBrowse_Click);
-			//
-			// btInstall
-			//
-			this.btInstall.Location = new System.Drawing.Point(252, 76);
-			this.btInstall.Name = "btInstall";
-			this.btInstall.Size = new System.Drawing.Size(75, 23);
-			this.btInstall.TabIndex = 3;
-			this.btInstall.Text = "Install";
-			this.btInstall.Click += new System.EventHandler(this.btInstall_Click);
-			//
-			// btCancel
-			//
-			this.btCancel.Location = new System.Drawing.Point(333, 76);
-			this.btCancel.Name = "btCancel";
-			this.btCancel.Size = new System.Drawing.Size(75, 23);
-			this.btCancel.TabIndex = 4;
-			this.btCancel.Text = "Cancel";
-			this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			//
-			// dlgInstTutorial
-			//
-			this.AcceptButton = this.btInstall;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.CancelButton = this.btCancel;
-			this.ClientSize = new System.Drawing.Size(416, 108);
-			this.Controls.Add(this.btCancel);
-			this.Controls.Add(this.btInstall);
-			this.Controls.Add(this.btBrowse);
-			this.Controls.Add(this.txtFile);
-			this.Controls.Add(this.lblInfo);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
-			this.Name = "dlgInstTutorial";
-			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = "Install help";
-			this.ResumeLayout(false);
-		}
-		#endregion
-
-		/// <summary>The CAB file of help pages offered; the tutorial when not set.</summary>
-		private string sFilename = "Tutorial.cab";
-
-		private void SetUIText()
-		{
-			this.Text = clsAppGlobals.objUIText.GetText(objMsg, 0);
-			this.lblInfo.Text = clsAppGlobals.objUIText.GetText(objMsg, 1);
-			this.btInstall.Text = clsAppGlobals.objUIText.GetText(objMsg, 2);
-			this.btCancel.Text = clsAppGlobals.objUIText.GetText(ep.objUIForms, 3);
+			base.SetUIText();
 			txtFile.Text = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), sFilename);
 		}
 
@@ -134,24 +36,9 @@ namespace EP
 			txtFile.Text = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), s);
 		}
 
-		private void btBrowse_Click(object sender, System.EventArgs e)
-		{
-			OpenFileDialog dlg = new OpenFileDialog();
-			dlg.Filter = clsAppGlobals.objUIText.GetText(objMsg, 5);
-			dlg.FileName = txtFile.Text;
-			if (clsAppGlobals.ShowModule(dlg, this) == DialogResult.OK)
-				txtFile.Text = dlg.FileName;
-		}
-
 		/// <summary>Unpacks the help pages into the program's folder, where the help looks for them.</summary>
-		private void btInstall_Click(object sender, System.EventArgs e)
+		protected override bool Install(string sFile)
 		{
-			string sFile = txtFile.Text.Trim();
-			if (!File.Exists(sFile))
-			{
-				clsAppGlobals.MsgBox(this, clsAppGlobals.objUIText.GetText(objMsg, 3) + sFile, this.Text);
-				return;
-			}
 			string sErr;
 			this.Cursor = Cursors.WaitCursor;
 			ushort r = clsDistribution.ExtractCabFile(Path.GetDirectoryName(Application.ExecutablePath), sFile, out sErr);
@@ -159,11 +46,10 @@ namespace EP
 			if (r != 0)
 			{
 				clsAppGlobals.MsgBox(this, sErr, this.Text);
-				return;
+				return false;
 			}
 			clsAppGlobals.MsgBox(this, clsAppGlobals.objUIText.GetText(objMsg, 4), this.Text);
-			this.DialogResult = DialogResult.OK;
-			this.Close();
+			return true;
 		}
 	}
 }
