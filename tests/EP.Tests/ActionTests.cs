@@ -12,7 +12,7 @@ namespace EP.Tests
 	/// </summary>
 	public class ActionTests
 	{
-		private static clsPrjDB OpenCopy()
+		internal static clsPrjDB OpenCopy()
 		{
 			clsPrjDB db = new clsPrjDB();
 			string msg;
