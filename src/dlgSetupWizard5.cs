@@ -1,24 +1,16 @@
 // dlgSetupWizard5: last page of the setup wizard for an installer package: what the installer
 // shows (title, picture, message) and the folder it offers to install into. The choices are kept
 // (SetupWizard.SaveInterface) and written to the package's autorun.inf, the picture copied beside
-// it. Same layout as the other wizard pages (dlgSetupWizard2, dlgSetupWizard3).
+// it. Its frame and buttons: dlgSetupWizardPage.
 using System;
-using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using EPControl;
 
 namespace EP
 {
-	public class dlgSetupWizard5 : System.Windows.Forms.Form
+	public class dlgSetupWizard5 : dlgSetupWizardPage
 	{
-		private System.Windows.Forms.Button btBack;
-		private System.Windows.Forms.Button btCancel;
-		private System.Windows.Forms.Button btNext;
-		private System.Windows.Forms.Label lblWhite;
-		private System.Windows.Forms.Label lblBlack;
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.PictureBox pictureBox1;
 		private System.Windows.Forms.Label lblTitle;
 		private System.Windows.Forms.TextBox txtTitle;
 		private System.Windows.Forms.Label lblPic;
@@ -28,10 +20,7 @@ namespace EP
 		private System.Windows.Forms.TextBox txtMsg;
 		private System.Windows.Forms.Label lblDir;
 		private System.Windows.Forms.TextBox txtDir;
-		private System.ComponentModel.Container components = null;
 		private EPControl.clsUIMessages objMsg = new EPControl.clsUIMessages(11, 0, "System", 7220, "Setup Wizard");
-
-		private SetupWizard obj = null;
 
 		public dlgSetupWizard5()
 		{
@@ -47,33 +36,15 @@ namespace EP
 			objMsg.SetDefault(8, "&Finish");
 			objMsg.SetDefault(9, "Picture file not found: ");
 			objMsg.SetDefault(10, "The install folder cannot be empty.");
-			this.Text = clsAppGlobals.objUIText.GetText(objMsg, 0);
-			this.label1.Text = clsAppGlobals.objUIText.GetText(objMsg, 1);
+			SetFrameText(objMsg, 6);
+			// the frame's picture reaches down into the title's line
+			this.lblTitle.BringToFront();
 			SetUIText();
-		}
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing)
-			{
-				if (components != null)
-				{
-					components.Dispose();
-				}
-			}
-			base.Dispose(disposing);
 		}
 
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{
-			this.btBack = new System.Windows.Forms.Button();
-			this.btCancel = new System.Windows.Forms.Button();
-			this.btNext = new System.Windows.Forms.Button();
-			this.lblWhite = new System.Windows.Forms.Label();
-			this.lblBlack = new System.Windows.Forms.Label();
-			this.label1 = new System.Windows.Forms.Label();
-			this.pictureBox1 = new System.Windows.Forms.PictureBox();
 			this.lblTitle = new System.Windows.Forms.Label();
 			this.txtTitle = new System.Windows.Forms.TextBox();
 			this.lblPic = new System.Windows.Forms.Label();
@@ -84,65 +55,6 @@ namespace EP
 			this.lblDir = new System.Windows.Forms.Label();
 			this.txtDir = new System.Windows.Forms.TextBox();
 			this.SuspendLayout();
-			//
-			// btBack
-			//
-			this.btBack.Location = new System.Drawing.Point(136, 256);
-			this.btBack.Name = "btBack";
-			this.btBack.TabIndex = 17;
-			this.btBack.Text = "&Back";
-			this.btBack.Click += new System.EventHandler(this.btBack_Click);
-			//
-			// btCancel
-			//
-			this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.btCancel.Location = new System.Drawing.Point(216, 256);
-			this.btCancel.Name = "btCancel";
-			this.btCancel.TabIndex = 16;
-			this.btCancel.Text = "&Cancel";
-			//
-			// btNext
-			//
-			this.btNext.Location = new System.Drawing.Point(296, 256);
-			this.btNext.Name = "btNext";
-			this.btNext.TabIndex = 15;
-			this.btNext.Text = "&Next";
-			this.btNext.Click += new System.EventHandler(this.btNext_Click);
-			//
-			// lblWhite
-			//
-			this.lblWhite.BackColor = System.Drawing.SystemColors.ActiveCaptionText;
-			this.lblWhite.Location = new System.Drawing.Point(0, 242);
-			this.lblWhite.Name = "lblWhite";
-			this.lblWhite.Size = new System.Drawing.Size(432, 1);
-			this.lblWhite.TabIndex = 14;
-			//
-			// lblBlack
-			//
-			this.lblBlack.BackColor = System.Drawing.SystemColors.ControlText;
-			this.lblBlack.Location = new System.Drawing.Point(0, 240);
-			this.lblBlack.Name = "lblBlack";
-			this.lblBlack.Size = new System.Drawing.Size(440, 2);
-			this.lblBlack.TabIndex = 13;
-			//
-			// label1
-			//
-			this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.label1.ForeColor = System.Drawing.Color.Navy;
-			this.label1.Location = new System.Drawing.Point(120, 32);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(264, 40);
-			this.label1.TabIndex = 10;
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			//
-			// pictureBox1
-			//
-			this.pictureBox1.Location = new System.Drawing.Point(16, 32);
-			this.pictureBox1.Name = "pictureBox1";
-			this.pictureBox1.Size = new System.Drawing.Size(80, 64);
-			this.pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
-			this.pictureBox1.TabIndex = 9;
-			this.pictureBox1.TabStop = false;
 			//
 			// lblTitle
 			//
@@ -216,10 +128,6 @@ namespace EP
 			//
 			// dlgSetupWizard5
 			//
-			this.AcceptButton = this.btNext;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-			this.CancelButton = this.btCancel;
-			this.ClientSize = new System.Drawing.Size(418, 295);
 			this.Controls.Add(this.lblTitle);
 			this.Controls.Add(this.txtTitle);
 			this.Controls.Add(this.lblPic);
@@ -229,20 +137,7 @@ namespace EP
 			this.Controls.Add(this.txtMsg);
 			this.Controls.Add(this.lblDir);
 			this.Controls.Add(this.txtDir);
-			this.Controls.Add(this.btBack);
-			this.Controls.Add(this.btCancel);
-			this.Controls.Add(this.btNext);
-			this.Controls.Add(this.lblWhite);
-			this.Controls.Add(this.lblBlack);
-			this.Controls.Add(this.label1);
-			this.Controls.Add(this.pictureBox1);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
 			this.Name = "dlgSetupWizard5";
-			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-			this.Text = "Distribution Wizard";
 			this.ResumeLayout(false);
 		}
 		#endregion
@@ -256,9 +151,6 @@ namespace EP
 			this.lblPic.Text = clsAppGlobals.objUIText.GetText(objMsg, 3);
 			this.lblMsg.Text = clsAppGlobals.objUIText.GetText(objMsg, 4);
 			this.lblDir.Text = clsAppGlobals.objUIText.GetText(objMsg, 5);
-			this.btBack.Text = clsAppGlobals.objUIText.GetText(objMsg, 6);
-			this.btCancel.Text = clsAppGlobals.objUIText.GetText(objMsg, 7);
-			this.btNext.Text = clsAppGlobals.objUIText.GetText(objMsg, 8);
 		}
 
 		public void LoadData(SetupWizard v)
@@ -270,7 +162,7 @@ namespace EP
 			txtDir.Text = obj.DefaultDir;
 		}
 
-		private void keepData()
+		protected override void keepData()
 		{
 			obj.Title = txtTitle.Text.Trim();
 			obj.PicFile = txtPic.Text.Trim();
@@ -287,25 +179,18 @@ namespace EP
 				txtPic.Text = dlg.FileName;
 		}
 
-		private void btBack_Click(object sender, System.EventArgs e)
-		{
-			keepData();
-			this.DialogResult = DialogResult.Retry;
-			this.Close();
-		}
-
-		private void btNext_Click(object sender, System.EventArgs e)
+		protected override bool goOn()
 		{
 			string sPic = txtPic.Text.Trim();
 			if (sPic.Length > 0 && !File.Exists(sPic))
 			{
 				clsAppGlobals.MsgBox(this, clsAppGlobals.objUIText.GetText(objMsg, 9) + sPic, this.Text);
-				return;
+				return false;
 			}
 			if (txtDir.Text.Trim().Length == 0)
 			{
 				clsAppGlobals.MsgBox(this, clsAppGlobals.objUIText.GetText(objMsg, 10), this.Text);
-				return;
+				return false;
 			}
 			keepData();
 			try
@@ -325,10 +210,9 @@ namespace EP
 			catch (Exception err)
 			{
 				clsAppGlobals.NotifyException(this, err);
-				return;
+				return false;
 			}
-			this.DialogResult = DialogResult.OK;
-			this.Close();
+			return true;
 		}
 	}
 }
