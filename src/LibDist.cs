@@ -1069,6 +1069,33 @@ namespace EP
 			return bRet;
 		}
 		
+		/// <summary>
+		/// Pack Lib and Install Lib: each item of a library file is listed in lst (sMsg and its name)
+		/// and handed to fn, which does its files. False when fn failed for an item.
+		/// </summary>
+		public static bool ForEachItem ( string dbFile, ListBox lst, string sMsg, Func<int, LibItemData, bool> fn )
+		{
+			ArrayList ids = new ArrayList ( );
+			clsRec rec = new ADODB ( dbFile ).GetRecords ( "SELECT ItemID FROM Library" );
+			while ( rec.dr.Read ( ) )
+			{
+				ids.Add ( clsADODB.safeRecInt32 ( rec.dr, 0 ) );
+			}
+			rec.Close ( );
+			bool bOK = true;
+			foreach ( int nID in ids )
+			{
+				LibItemData item = GetLibItemData ( nID, dbFile );
+				if ( item == null )
+					continue;
+				lst.Items.Add ( sMsg + item.ItemName );
+				lst.Refresh ( );
+				if ( !fn ( nID, item ) )
+					bOK = false;
+			}
+			return bOK;
+		}
+
 		// Check structure of registry file; upgrade it if needed.
 		//		dbFile: a registry db file.
 		public static void UpgradeDB ( string dbFile )

@@ -215,26 +215,8 @@ namespace EP
 					copyFolder(d, Path.Combine(sFilesDir, Path.GetFileName(d)));
 				}
 				LibDist.UpgradeDB(sTarget);
-				ADODB db = new ADODB(sTarget);
-				System.Collections.ArrayList ids = new System.Collections.ArrayList();
-				clsRec rec = db.GetRecords("SELECT ItemID FROM Library");
-				while (rec.dr.Read())
-				{
-					ids.Add(clsADODB.safeRecInt32(rec.dr, 0));
-				}
-				rec.Close();
-				for (int i = 0; i < ids.Count; i++)
-				{
-					int nID = (int)ids[i];
-					LibItemData item = LibDist.GetLibItemData(nID, sTarget);
-					if (item == null)
-						continue;
-					lstMsg.Items.Add(clsAppGlobals.objUIText.GetText(objMsg, 6) + item.ItemName);
-					lstMsg.Refresh();
-					LibDist inst = new LibDist();
-					if (!inst.InstLibFiles(nID, item, lstMsg, sTarget, sFilesDir))
-						bOK = false;
-				}
+				bOK = LibDist.ForEachItem(sTarget, lstMsg, clsAppGlobals.objUIText.GetText(objMsg, 6),
+					delegate(int nID, LibItemData item) { return new LibDist().InstLibFiles(nID, item, lstMsg, sTarget, sFilesDir); });
 			}
 			catch (Exception err)
 			{

@@ -196,25 +196,8 @@ namespace EP
 				LibDist.UpgradeDB(sTarget);
 				ADODB db = new ADODB(sTarget);
 				db.ExecuteSQL("DELETE FROM tmpFiles");
-				System.Collections.ArrayList ids = new System.Collections.ArrayList();
-				clsRec rec = db.GetRecords("SELECT ItemID, ItemName FROM Library");
-				while (rec.dr.Read())
-				{
-					ids.Add(clsADODB.safeRecInt32(rec.dr, 0));
-				}
-				rec.Close();
-				for (int i = 0; i < ids.Count; i++)
-				{
-					int nID = (int)ids[i];
-					LibItemData item = LibDist.GetLibItemData(nID, sTarget);
-					if (item == null)
-						continue;
-					lstMsg.Items.Add(clsAppGlobals.objUIText.GetText(objMsg, 6) + item.ItemName);
-					lstMsg.Refresh();
-					LibDist dist = new LibDist();
-					if (!dist.DistLibFiles(nID, item, lstMsg, sTarget))
-						bOK = false;
-				}
+				bOK = LibDist.ForEachItem(sTarget, lstMsg, clsAppGlobals.objUIText.GetText(objMsg, 6),
+					delegate(int nID, LibItemData item) { return new LibDist().DistLibFiles(nID, item, lstMsg, sTarget); });
 				db.ExecuteSQL("DELETE FROM tmpFiles");
 				lstMsg.Items.Add(clsAppGlobals.objUIText.GetText(objMsg, 7) + sFolder);
 				if (!bOK)
