@@ -642,7 +642,7 @@ namespace EP
 		/// </summary>
 		public void showTasks(object sender, System.EventArgs e)
 		{
-			if (objTasks == null)
+			if (objTasks == null || objTasks.IsDisposed)
 			{
 				objTasks = new frmTasks();
 

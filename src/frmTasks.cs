@@ -603,6 +603,7 @@ namespace EP
 					lvItems.BringToFront();
 					objMapTask.Show();
 				}
+				objMapTask.Tree.Nodes.Clear();
 				objMapTask.LoadTask(task);
 			}
 			catch (Exception ex)
@@ -692,6 +693,8 @@ namespace EP
 					frmTask frm = new frmTask();
 					frm.objLib = objLib;
 					frm.Start(sel.ActID, prjID, this);
+					if (objMapTask != null && !objMapTask.IsDisposed)
+						objMapTask.Reload();
 				}
 				else
 				{

@@ -118,7 +118,7 @@ namespace EPControl
 			buttons.SetDefault(32, "Stencil");
 			buttons.SetDefault(33, "Tasks");
 			buttons.SetDefault(34, "Action group");
-			buttons.SetDefault(35, "Base project");
+			buttons.SetDefault(35, "All projects");
 			buttons.SetDefault(36, "Users");
 			buttons.SetDefault(37, "Top Level");
 
