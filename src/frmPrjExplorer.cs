@@ -1923,8 +1923,8 @@ namespace EP
 		
 		private void addChildToApp(System.Windows.Forms.TreeNode appNode, string sName)
 		{
-			FRMToolbox0 dlgData = new FRMToolbox0();
-			dlgData.SetDialog();
+			dlgAddNonUIPerformer dlgData = new dlgAddNonUIPerformer();
+			dlgData.AddTypes();
 			if (sName != null && sName.Length > 0)
 			{
 				dlgData.SelectPerformer(sName);

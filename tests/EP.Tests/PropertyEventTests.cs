@@ -6,13 +6,6 @@ using Xunit;
 
 namespace EP.Tests
 {
-    /// <summary>A non-visual performer type for the application (kept with the application's data).</summary>
-    [Serializable]
-    public class TestTimerPerformer : Performer.Performer
-    {
-        public TestTimerPerformer() : base(0, null, new Timer()) { }
-    }
-
     /// <summary>
     /// Properties keep, convert, copy and save their values; names are checked; application
     /// performers, grid settings and default values are kept (jobs 14, 16, 17, 18); an event runs
@@ -113,24 +106,39 @@ namespace EP.Tests
         }
 
         [Fact]
-        public void ApplicationPerformerIsKeptAndDeletedWithTheApplication()
+        public void ApplicationPerformerIsAddedThroughItsDialogKeptAndDeletedWithTheApplication()
         {
-            clsPrjDB db = openApp();
-            clsApp app = new clsApp();
-            TestTimerPerformer t = new TestTimerPerformer();
-            t.InstanceName = "Timer1";
-            app.AddNewChild(t);
+            frmMain main = ProjectTests.OpenApp();
+            DataLanguageTests.LoadTestTypes(main);
+            // Application > New in the project explorer: the dialog offers the non-visual type, OK adds it
+            frmPrjExplorer explorer = new frmPrjExplorer();
+            using (new DialogDriver().Step("dlgAddNonUIPerformer"))
+                explorer.AddChildToApp("Timer");
+            explorer.Dispose();
+            IPerformer t = Assert.IsType<TestTimerPerformer>(frmMain.objApp.GetChild(0));
             Assert.Equal(0, t.ParentID);
-            app.Changed = true;
-            db.SaveAppData(app);
+            clsPrjDB db = main.objPrj;
+            db.SaveAppData(frmMain.objApp);
             clsApp back = db.LoadAppObject();
             Assert.Equal(1, back.ControlCount);
-            Assert.Equal("Timer1", back.GetChild(0).InstanceName);
+            Assert.Equal(t.InstanceName, back.GetChild(0).InstanceName);
             Assert.IsType<TestTimerPerformer>(back.GetChild(0));
             Assert.True(back.DeleteChildByID(back.GetChild(0).ID));
             back.Changed = true;
             db.SaveAppData(back);
             Assert.Equal(0, db.LoadAppObject().ControlCount);
+        }
+
+        [Fact]
+        public void EnumPropertyDropDownListsEachValueOnce()
+        {
+            // the application's Security in the property window: 0 has three names, 1 to 4 one each
+            clsPropertyWnd wnd = new clsPropertyWnd();
+            wnd.setPerformer(new clsApp());
+            wnd.BeginEdit(clsApp.ID_Security);
+            ComboBox cbx = (ComboBox)wnd.Controls[0];
+            Assert.Equal(5, cbx.Items.Count);
+            Assert.Equal(0, cbx.SelectedIndex);
         }
 
         [Fact]

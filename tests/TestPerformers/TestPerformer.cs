@@ -11,6 +11,13 @@ namespace EP.Tests
         public TestLabelPerformer() : base(0, null, new Label()) { }
     }
 
+    /// <summary>A non-visual performer type for the application (kept with the application's data).</summary>
+    [Serializable]
+    public class TestTimerPerformer : Performer.Performer
+    {
+        public TestTimerPerformer() : base(0, null, new Timer()) { }
+    }
+
     /// <summary>A performer type of the tests: a data table bound to database connection 1.</summary>
     public class TestTable : Label, IPerformer, IDataBinder
     {

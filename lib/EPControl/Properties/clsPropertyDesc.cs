@@ -112,10 +112,11 @@ namespace EPControl
 			if (t == typeof(bool)) return new object[] { false, true };
 			if (t.IsEnum)
 			{
-				Array a = Enum.GetValues(t);
-				object[] r = new object[a.Length];
-				a.CopyTo(r, 0);
-				return r;
+				// a value with several names (0 of enumSecurityTypes) is offered once
+				System.Collections.ArrayList r = new System.Collections.ArrayList();
+				foreach (object v in Enum.GetValues(t))
+					if (!r.Contains(v)) r.Add(v);
+				return r.ToArray();
 			}
 			return null;
 		}
