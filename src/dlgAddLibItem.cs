@@ -277,6 +277,9 @@ namespace EP
 			for (int i = 0; i < parent.Controls.Count; i++)
 			{
 				IPerformer p = parent.Controls[i] as IPerformer;
+				EPForm page = parent.FindForm() as EPForm;
+				if (p == null && page != null)
+					p = Performer.Performer.FindPerformerByObject(page.Children, parent.Controls[i]);
 				if (p != null)
 				{
 					collectPerformer(item, prj, db, pageID, p.ID);

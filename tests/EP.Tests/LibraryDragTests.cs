@@ -67,7 +67,7 @@ namespace EP.Tests
         }
 
         [Fact]
-        public void PageItemDroppedOnMainWindowAddsPageWhoseHandlerRunsTheActionRenamedOnClash()
+        public void PageItemDroppedOnMainWindowAddsPageWhosePageAndButtonHandlersRunTheActionRenamedOnClash()
         {
             clsPrjDB db = ActionTests.OpenCopy();
             frmMain main = new frmMain();
@@ -76,13 +76,16 @@ namespace EP.Tests
             frmMain.objApp = new clsApp();
             clsAppGlobals.RunMode = false;
             EPForm page = db.readPageObj(db.CreatePage(1).pageID);
+            bool isControl;
+            clsEPDesigner.Designer.EnterDesignMode(page, null, new clsFormGrid()).AddNewPerformer(Performer.Performer.CreatePerformer(2, page, typeof(Button)), out isControl);
             clsAction act = new clsAction();
             act.PrjID = 1;
             act.sName = "Hide";
             act.nPageID = page.ID;
             db.SaveAction(act);
             db.SaveEventHandler(page.ID, 0, 6, act.nID, 1);
-            // Add Obj with the page on the clipboard: the item takes the page's handler and action
+            db.SaveEventHandler(page.ID, 2, 0, act.nID, 1);
+            // Add Obj with the page on the clipboard: the item takes the page's and its button's handler and action
             LibItem lib = NewLibrary();
             dlgAddLibItem add = new dlgAddLibItem();
             add.LoadData(new PageData(page), 0, lib.DBFile);
@@ -110,6 +113,7 @@ namespace EP.Tests
             Assert.Single(handlers);
             Assert.NotEqual(act.nID, handlers[0].TaskID);
             clsAction copy = db.LoadAction(null, handlers[0].TaskID);
+            Assert.Equal(handlers[0].TaskID, Assert.Single(db.GetEventMaps(added.ID, 2)).TaskID);
             Assert.Equal("Hide_Lib0", copy.sName);
             Assert.Equal(added.ID, copy.nPageID);
             Assert.Equal("Hide", db.LoadAction(null, act.nID).sName);
