@@ -432,6 +432,7 @@ namespace EP
                             else
                             {
                                 File.Copy(sf, tf);
+                                File.Copy(Path.Combine(pth, "WindowsUtility.dll"), Path.Combine(WorkFolder, "WindowsUtility.dll"));
                                 sf = Path.Combine(pth, "cabarc.exe");
                                 tf = Path.Combine(WorkFolder, "cabarc.exe");
                                 if (!File.Exists(sf))
