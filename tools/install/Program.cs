@@ -227,7 +227,7 @@ namespace EP.Install
 		[STAThread]
 		public static int Main(string[] args)
 		{
-			Application.Run(new frmInstall());
+			new frmInstall().ShowDialog();
 			return 0;
 		}
 	}
