@@ -586,7 +586,10 @@ namespace EP
 				report(onProgress, sCabFile, ref bCancel);
 				string msg;
 				int r = MakeCabFile(dlgCopy.sFolder0, sCabFile, out msg);
-				if (r != 0)
+				// a delta with nothing changed makes no cab: "" tells the caller there were no changes
+				if (r == 3 && dlgCopy.bDelta)
+					sCabFile = "";
+				else if (r != 0)
 				{
 					sErr = msg;
 					errTag = (r == 3) ? 2 : 1;

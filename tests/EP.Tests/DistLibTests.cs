@@ -151,6 +151,22 @@ namespace EP.Tests
             db.Close();
         }
 
+        [Fact]
+        public void DeltaWithNothingChangedSinceTheLastReleaseMakesNoCab()
+        {
+            string dir = TestFiles.NewFolder(), err, cab;
+            frmMain.sPrjFile = Path.Combine(dir, "shop.ezp");
+            File.Copy(TestFiles.ProgramFile("EP.PRJ0"), frmMain.sPrjFile);
+            clsDBDist db = new clsDBDist();
+            Assert.Equal(0, db.Open(out err));
+            clsDeltaRelease rel = db.CreateNewRelease("lan");
+            rel.sWorkFolder = dir;
+            rel.lastRelease = DateTime.Now.AddMinutes(1);
+            Assert.True(rel.MakeDistribution(null, db, out cab, out err, null), err);
+            Assert.Equal("", cab);
+            db.Close();
+        }
+
         private class CdSetup : SetupWizard
         {
             public void WriteCom(DistFolder folder)
