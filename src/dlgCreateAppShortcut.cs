@@ -296,7 +296,7 @@ namespace EP
 				string sPrjName="";
 				// The icon path is stored in the project before any check, so it is saved even
 				// when validation fails and the dialog stays open.
-				frmMain.objApp[20].objProperty.setProperty(sFile);
+				frmMain.objApp.setProperty(20,null,sFile);
 				if(chkDesktop.Checked)
 				{
 					sCaption=txtIcon.Text.Trim();

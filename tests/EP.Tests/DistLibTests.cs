@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using EP;
@@ -165,6 +166,20 @@ namespace EP.Tests
             Assert.True(rel.MakeDistribution(null, db, out cab, out err, null), err);
             Assert.Equal("", cab);
             db.Close();
+        }
+
+        [Fact]
+        public void ShortcutIconIsSavedWithTheApplication()
+        {
+            clsPrjDB db = ActionTests.OpenCopy();
+            db.SaveAppData(frmMain.objApp);
+            dlgCreateAppShortcut dlg = new dlgCreateAppShortcut();
+            ((System.Windows.Forms.CheckBox)dlg.Controls["chkDesktop"]).Checked = false;
+            ((System.Windows.Forms.CheckBox)dlg.Controls["chkGrp"]).Checked = false;
+            typeof(dlgCreateAppShortcut).GetField("sFile", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dlg, "/tmp/shop.ico");
+            typeof(dlgCreateAppShortcut).GetMethod("btOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+            db.SaveAppData(frmMain.objApp);
+            Assert.Equal("/tmp/shop.ico", db.LoadAppObject().getProperty(clsApp.ID_Icon, null));
         }
 
         private class CdSetup : SetupWizard
