@@ -291,7 +291,8 @@ namespace EP
 			}
 			string[] own = new string[] { "ep.exe", "update.exe", "monitor.exe", "install.exe", "cabarc.exe",
 				"autorun.exe", "autorun.inf", "ep.prj0", "eplib.mdb", "dist.mdb", "epui.mdb", "ep.exe.config",
-				"setupfiles.jpg", "installlib.dll", "installlib_98.dll" };
+				"setupfiles.jpg", "installlib.dll", "installlib_98.dll", "update.exe.config", "monitor.exe.config",
+				"install.exe.config", "cabarc.exe.config", "autorun.exe.config" };
 			for (int i = 0; i < own.Length; i++)
 			{
 				if (!list.Contains(own[i]))
@@ -586,7 +587,10 @@ namespace EP
 				report(onProgress, sCabFile, ref bCancel);
 				string msg;
 				int r = MakeCabFile(dlgCopy.sFolder0, sCabFile, out msg);
-				if (r != 0)
+				// a delta with nothing changed makes no cab: "" tells the caller there were no changes
+				if (r == 3 && dlgCopy.bDelta)
+					sCabFile = "";
+				else if (r != 0)
 				{
 					sErr = msg;
 					errTag = (r == 3) ? 2 : 1;

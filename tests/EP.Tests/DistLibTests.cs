@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using EP;
@@ -149,6 +150,36 @@ namespace EP.Tests
             Assert.True(copy.CopyFile(b, ref name, out copied));
             Assert.False(copied);
             db.Close();
+        }
+
+        [Fact]
+        public void DeltaWithNothingChangedSinceTheLastReleaseMakesNoCab()
+        {
+            string dir = TestFiles.NewFolder(), err, cab;
+            frmMain.sPrjFile = Path.Combine(dir, "shop.ezp");
+            File.Copy(TestFiles.ProgramFile("EP.PRJ0"), frmMain.sPrjFile);
+            clsDBDist db = new clsDBDist();
+            Assert.Equal(0, db.Open(out err));
+            clsDeltaRelease rel = db.CreateNewRelease("lan");
+            rel.sWorkFolder = dir;
+            rel.lastRelease = DateTime.Now.AddMinutes(1);
+            Assert.True(rel.MakeDistribution(null, db, out cab, out err, null), err);
+            Assert.Equal("", cab);
+            db.Close();
+        }
+
+        [Fact]
+        public void ShortcutIconIsSavedWithTheApplication()
+        {
+            clsPrjDB db = ActionTests.OpenCopy();
+            db.SaveAppData(frmMain.objApp);
+            dlgCreateAppShortcut dlg = new dlgCreateAppShortcut();
+            ((System.Windows.Forms.CheckBox)dlg.Controls["chkDesktop"]).Checked = false;
+            ((System.Windows.Forms.CheckBox)dlg.Controls["chkGrp"]).Checked = false;
+            typeof(dlgCreateAppShortcut).GetField("sFile", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dlg, "/tmp/shop.ico");
+            typeof(dlgCreateAppShortcut).GetMethod("btOK_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+            db.SaveAppData(frmMain.objApp);
+            Assert.Equal("/tmp/shop.ico", db.LoadAppObject().getProperty(clsApp.ID_Icon, null));
         }
 
         private class CdSetup : SetupWizard
