@@ -1633,7 +1633,8 @@ namespace EP
                 frmMain.objMainForm.objPageRing.RemovePage(frm);
                 try
                 {
-                    frm.Close();
+                    // closed once the delete dialog is gone: Mono ignores Close while a modal dialog runs
+                    frmMain.objMainForm.BeginInvoke(new MethodInvoker(frm.Close));
                 }
                 catch
                 {
@@ -1695,7 +1696,8 @@ namespace EP
                 frmMain.objMainForm.objPageRing.RemovePage(frm);
                 try
                 {
-                    frm.Close();
+                    // closed once the delete dialog is gone: Mono ignores Close while a modal dialog runs
+                    frmMain.objMainForm.BeginInvoke(new MethodInvoker(frm.Close));
                 }
                 catch
                 {
