@@ -294,6 +294,7 @@ namespace EP {
 	  return;
 	}
         objToolBox.Close();
+        objToolBox.Dispose(); // Mono ignores Close while a modal dialog (Performer types) runs
 	objToolBox = null;
       }
     }

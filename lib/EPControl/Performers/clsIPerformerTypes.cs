@@ -101,7 +101,7 @@ namespace EPControl
 				}
 				finally
 				{
-					dlg.Close();
+					dlg.Dispose();
 				}
 			}
 			// The program has shown where the DLL is used.
