@@ -530,6 +530,7 @@ namespace EP {
 								&& (nTop >= -nHeight) && (nTop < Screen.PrimaryScreen.Bounds.Height)) {
 								form.Location = new System.Drawing.Point(nLeft, nTop);
 								form.Size = new System.Drawing.Size(nWidth, nHeight);
+								form.AutoScale = false; // a saved size is not scaled again when shown
 							}
 							EPControl.IAutoSettings ias = form as EPControl.IAutoSettings;
 							if (ias != null) {

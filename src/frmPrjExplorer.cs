@@ -65,6 +65,7 @@ namespace EP
 			{
 				Location = new Point(Left, Top);
 				Size = new Size(Width, Height);
+				AutoScale = false; // a saved size is not scaled again when shown
 			}
 			// Called directly because a saved Size may not fire Resize before the handle exists,
 			// and the tree has to fill the client area.
