@@ -265,6 +265,8 @@ namespace EPControl
 				return DialogResult.None;
 			if(owner != null && (owner.IsDisposed || owner == objDlg || !owner.Visible))
 				owner = null;
+			if(owner == null && objDlg.StartPosition == FormStartPosition.CenterParent)
+				objDlg.StartPosition = FormStartPosition.CenterScreen;
 			if(owner != null && owner.TopMost)
 				objDlg.TopMost = true;
 			if(owner != null && objDlg.StartPosition == FormStartPosition.CenterParent)
