@@ -494,6 +494,10 @@ namespace EP
 					mItem.Click+=new EventHandler(ParentDesigner.AdjustSubControlsV);
 					m.MenuItems.Add(mItem);
 				}
+				// The control's own menu (Mono gives a TextBox one) is taken away while this menu
+				// shows, so the button's release does not open it over this one.
+				ContextMenu ctrlMenu=Ctrl.ContextMenu;
+				Ctrl.ContextMenu=null;
 				bool ret=false;
 				IEPDesign ied = performer as IEPDesign;
 				if ( ied != null )
@@ -514,6 +518,7 @@ namespace EP
 						m.Show(form, pEvent);
 					}
 				}
+				Ctrl.ContextMenu=ctrlMenu;
 			}
 		}
 
