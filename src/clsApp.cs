@@ -1187,7 +1187,7 @@ namespace EP
 			stPropertySelection[] sels = clsPropLanguageDesc.languageSels;
 			if (sels == null || sels.Length < 2)
 				return;
-			int nCur = clsPropLanguageDesc.CurrentLangID;
+			int nCur = clsProperty.ToInt(clsPropLanguageDesc.GetCurrentLang().Value);
 			int k = 0;
 			for (int i = 0; i < sels.Length; i++)
 			{
