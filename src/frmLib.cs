@@ -100,6 +100,9 @@ namespace EP
 			// Selecting the first node fires AfterSelect, which fills the grid.
 			if( treeView1.Nodes.Count > 0)
 				treeView1.SelectedNode = treeView1.Nodes[0];
+			// The tree, not the grid, takes the focus first: Mono's DataGrid fails on leaving
+			// while it is bound to nothing.
+			this.ActiveControl = this.treeView1;
 		}
 
 
