@@ -58,14 +58,24 @@ namespace AxSHDocVw
             pnlPage.Dock = DockStyle.Fill;
             pnlPage.AutoScroll = true;
             pnlPage.BackColor = SystemColors.Window;
-            lblPage = new LinkLabel();
-            lblPage.AutoSize = false;
-            lblPage.UseMnemonic = false;
-            lblPage.Location = new Point(4, 4);
-            lblPage.LinkBehavior = LinkBehavior.HoverUnderline;
-            lblPage.LinkClicked += new LinkLabelLinkClickedEventHandler(lblPage_LinkClicked);
+            lblPage = NewPageLabel();
             pnlPage.Controls.Add(lblPage);
             Controls.Add(pnlPage);
+        }
+
+        /// <summary>
+        /// The label that shows one page. Each page gets a new one: Mono's LinkLabel keeps the index
+        /// of the link clicked last, and fails on a focus change once its page has fewer links.
+        /// </summary>
+        private LinkLabel NewPageLabel()
+        {
+            LinkLabel l = new LinkLabel();
+            l.AutoSize = false;
+            l.UseMnemonic = false;
+            l.Location = new Point(4, 4);
+            l.LinkBehavior = LinkBehavior.HoverUnderline;
+            l.LinkClicked += new LinkLabelLinkClickedEventHandler(lblPage_LinkClicked);
+            return l;
         }
 
         /// <summary>
@@ -224,7 +234,15 @@ namespace AxSHDocVw
             }
             AppendText(text, html.Substring(pos));
 
-            lblPage.Links.Clear();
+            // The old label may be inside its own click handler here, so it is disposed afterwards.
+            LinkLabel old = lblPage;
+            lblPage = NewPageLabel();
+            pnlPage.Controls.Add(lblPage);
+            pnlPage.Controls.Remove(old);
+            if (old.IsHandleCreated)
+                old.BeginInvoke(new MethodInvoker(old.Dispose));
+            else
+                old.Dispose();
             lblPage.Text = text.ToString().Trim('\n');
             for (int i = 0; i < links.Count; i++)
             {
