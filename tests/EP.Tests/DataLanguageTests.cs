@@ -158,6 +158,25 @@ namespace EP.Tests
             Assert.Equal(0, db.checkEditLanguage(new clsLanguage { LangCode = "de", LangName = "German" }));
         }
 
+        private class Sign : frmLang
+        {
+            public void RightClick() { OnMouseDown(new MouseEventArgs(MouseButtons.Right, 1, 100, 10, 0)); }
+        }
+
+        [Fact]
+        public void RightClickOnTheLanguageSignSwitchesFromTheLanguageItShows()
+        {
+            frmMain main = OpenApp();
+            main.objPrj.addLanguage(new clsLanguage { LangCode = "en", LangName = "English" });
+            main.objPrj.addLanguage(new clsLanguage { LangCode = "de", LangName = "Deutsch" });
+            clsPropLanguageDesc.languageSels = main.objPrj.getLanuagesInUse();
+            clsPropLanguageDesc.CurrentLangID = 0;
+            Assert.Equal("Deutsch", clsPropLanguageDesc.GetCurrentLang().sName); // the first in use
+            new Sign().RightClick();
+            Assert.Equal("English", clsPropLanguageDesc.GetCurrentLang().sName);
+            clsPropLanguageDesc.languageSels = null;
+        }
+
         private static string[] names(clsRec r, clsPrjDB db)
         {
             System.Collections.Generic.List<string> l = new System.Collections.Generic.List<string>();
