@@ -196,7 +196,7 @@ namespace EP {
                     // Abort from the run monitor closes the main form entirely.
                     if (clsAppGlobals.ShowModule(objRun, this) == DialogResult.Abort)
                     {
-                        Close();
+                        ExitApp(null, null);
                         return;
                     }
                 }
