@@ -969,7 +969,8 @@ namespace EP
 			{
 				if (clsAppGlobals.bRunOnly) 
 				{
-					this.ExitApp(null, null);
+					clsAppGlobals.CloseAllDialog();
+					shutdownApp(this);	// ExitApp on timer1, once the closed dialogs have left their modal loops
 					return;
 				}
 				WinUtil.ShowCursor(true);
