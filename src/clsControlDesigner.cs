@@ -496,8 +496,9 @@ namespace EP
 				}
 				// The control's own menu (Mono gives a TextBox one) is taken away while this menu
 				// shows, so the button's release does not open it over this one.
-				ContextMenu ctrlMenu=Ctrl.ContextMenu;
-				Ctrl.ContextMenu=null;
+				Control ctrlOwn=Ctrl;
+				ContextMenu ctrlMenu=ctrlOwn.ContextMenu;
+				ctrlOwn.ContextMenu=null;
 				bool ret=false;
 				IEPDesign ied = performer as IEPDesign;
 				if ( ied != null )
@@ -518,7 +519,9 @@ namespace EP
 						m.Show(form, pEvent);
 					}
 				}
-				Ctrl.ContextMenu=ctrlMenu;
+				// A Delete from the menu leaves this designer with no performer.
+				if (!ctrlOwn.IsDisposed)
+					ctrlOwn.ContextMenu=ctrlMenu;
 			}
 		}
 

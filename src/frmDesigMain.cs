@@ -150,9 +150,18 @@ namespace EP
 		/// </summary>
 		private void showMenu()
 		{
+			// Still showing: Mono hands the button a click while its menu runs, and the
+			// button's capture takes the menu's; give it back so a click elsewhere closes it.
+			if (menu != null)
+			{
+				objMenu.Capture=false;
+				this.Capture=true;
+				return;
+			}
 			objMenu.disableTimer(); 
 			menu = frmMain.objMainForm.createMainMenu(null);
 			menu.Show(this,new Point(objMenu.Left+20,objMenu.Top+20)); 
+			menu = null;
 		}
 
 		private void objMenu_Tick(object sender, System.EventArgs e)

@@ -307,6 +307,7 @@ namespace EP
 			// 
 			this.dataGrid1.CaptionVisible = false;
 			this.dataGrid1.DataMember = "";
+			this.dataGrid1.Enabled = false;
 			this.dataGrid1.HeaderForeColor = System.Drawing.SystemColors.ControlText;
 			this.dataGrid1.Location = new System.Drawing.Point(144, 58);
 			this.dataGrid1.Name = "dataGrid1";
@@ -663,6 +664,7 @@ namespace EP
 							this.save();
 							//empty the list.
 							this.ds=null;
+							this.dataGrid1.Enabled=false;
 							this.dataGrid1.DataSource=null;
 							this.dataGrid1.DataBindings.Clear();
 							this.dataGrid1.Refresh();
@@ -992,6 +994,7 @@ namespace EP
 						System.Data.OleDb.OleDbDataAdapter objDA = new System.Data.OleDb.OleDbDataAdapter( sQry, objCon);
 						// Unbind before restyling so the old table is not drawn with the new
 						// style.
+						this.dataGrid1.Enabled=false;
 						this.dataGrid1.DataSource=null;
 						this.dataGrid1.DataBindings.Clear();
 						this.dataGrid1.Refresh();
@@ -1000,6 +1003,9 @@ namespace EP
 						ds = new DataSet("Lib");
 						objDA.Fill(ds, "Library");
 						dataGrid1.SetDataBinding( ds, "Library");
+						// Mono's DataGrid fails on a click while it is bound to nothing or to no
+						// rows, so it takes no focus until it has rows.
+						dataGrid1.Enabled=ds.Tables["Library"].Rows.Count>0;
 					}
 				}
 			}
