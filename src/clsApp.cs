@@ -281,6 +281,33 @@ namespace EP
 			catch
 			{
 			}
+			byte[][] data = null;
+			string[][] types = null;
+			try
+			{
+				data = (byte[][])info.GetValue("childData", typeof(byte[][]));
+				types = (string[][])info.GetValue("childTypes", typeof(string[][]));
+			}
+			catch
+			{
+			}
+			for (int i = 0; data != null && i < data.Length; i++)
+			{
+				try
+				{
+					// FindType loads the DLL of the child's type (and of the object it wraps) from
+					// its file when it is not loaded yet.
+					for (int k = 0; k < types[i].Length; k += 3)
+						PerformerSaver.FindType(types[i][k], types[i][k + 1], types[i][k + 2]);
+					IPerformer p = PerformerSaver.Deserialize(data[i]) as IPerformer;
+					if (p != null)
+						children.Add(p);
+				}
+				catch (Exception ex)
+				{
+					clsAppGlobals.NotifyException(this, ex);
+				}
+			}
 			try
 			{
 				nAppID = info.GetInt32("id");
@@ -454,13 +481,23 @@ namespace EP
 				values[i] = isStorable(v) ? v : null;
 			}
 			info.AddValue("values", values);
+			// Each child apart, with its type's name, assembly and file, so that a child of a
+			// performer DLL is read back before that DLL is loaded, as a page's performers are.
 			ArrayList kids = new ArrayList();
+			ArrayList types = new ArrayList();
 			for (int i = 0; i < children.Count; i++)
 			{
 				if (children[i] != null && children[i].GetType().IsSerializable)
-					kids.Add(children[i]);
+				{
+					Type t = children[i].GetType();
+					object o = PerformerWrapper.WrappedObject((IPerformer)children[i]);
+					Type tw = o == null ? t : o.GetType();
+					kids.Add(PerformerSaver.Serialize(children[i]));
+					types.Add(new string[] { t.FullName, t.Assembly.FullName, t.Assembly.Location, tw.FullName, tw.Assembly.FullName, tw.Assembly.Location });
+				}
 			}
-			info.AddValue("children", kids.ToArray());
+			info.AddValue("childData", kids.ToArray(typeof(byte[])));
+			info.AddValue("childTypes", types.ToArray(typeof(string[])));
 		}
 
 		private static bool isStorable(object v)
@@ -767,7 +804,7 @@ namespace EP
 
 		/// <summary>
 		/// Adds an application-level performer. A performer without an ID, or with the ID of one
-		/// already there, is given the next free ID.
+		/// already there, is given the next free ID; one without a name a name no other child has.
 		/// </summary>
 		public void AddNewChild(IPerformer p)
 		{
@@ -787,6 +824,15 @@ namespace EP
 			}
 			if (p.ID <= 0 || bClash)
 				p.ID = nMax + 1;
+			// A new one is named as on pages (EPForm.GetNewControlName): type name and ID.
+			if (p.InstanceName == null || p.InstanceName.Length == 0)
+			{
+				string sBase = p.StaticTypeName == null ? "Performer" : p.StaticTypeName.Replace(" ", "");
+				string sName = sBase + p.ID.ToString();
+				for (int k = 1; !CheckNewChildName(p, sName); k++)
+					sName = sBase + p.ID.ToString() + "_" + k.ToString();
+				p.InstanceName = sName;
+			}
 			p.ParentID = 0;
 			children.Add(p);
 			bDirty = true;

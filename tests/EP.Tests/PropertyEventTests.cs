@@ -117,6 +117,7 @@ namespace EP.Tests
             explorer.Dispose();
             IPerformer t = Assert.IsType<TestTimerPerformer>(frmMain.objApp.GetChild(0));
             Assert.Equal(0, t.ParentID);
+            Assert.Equal("Timer1", t.InstanceName);
             clsPrjDB db = main.objPrj;
             db.SaveAppData(frmMain.objApp);
             clsApp back = db.LoadAppObject();
@@ -127,6 +128,14 @@ namespace EP.Tests
             back.Changed = true;
             db.SaveAppData(back);
             Assert.Equal(0, db.LoadAppObject().ControlCount);
+            // A library import keeps its name; a new one named as it is taken gets another.
+            IPerformer kept = new TestTimerPerformer();
+            kept.InstanceName = "Timer2";
+            back.AddNewChild(kept);
+            IPerformer added = new TestTimerPerformer();
+            back.AddNewChild(added);
+            Assert.Equal("Timer2", kept.InstanceName);
+            Assert.Equal("Timer2_1", added.InstanceName);
         }
 
         [Fact]

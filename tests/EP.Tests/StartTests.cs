@@ -1,10 +1,12 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using EP;
 using EPControl;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace EP.Tests
@@ -41,6 +43,7 @@ namespace EP.Tests
             Console.WriteLine("started " + ok);
             if (ok)
             {
+                Console.WriteLine("application performers " + string.Join(" ", Array.ConvertAll(frmMain.objApp.GetChildren(), c => c.InstanceName)));
                 EPForm page = main.objPageRing.GetCurPage();
                 Console.WriteLine("run mode " + clsAppGlobals.RunMode + ", run only " + clsAppGlobals.bRunOnly);
                 Console.WriteLine("home page " + (page != null && page.Visible && page.ID == main.objPrj.objPrj.nHomePageID && page.ID != 0));
@@ -133,6 +136,23 @@ namespace EP.Tests
             Assert.Contains("run mode True, run only True", s);
             Assert.Contains("home page True", s);
             File.SetAttributes(f, FileAttributes.Normal);
+        }
+
+        [Fact]
+        public void ApplicationPerformerOfADllOutsideTheProgramFolderIsThereWhenTheFileOpensAgain()
+        {
+            // A performer DLL in a folder of its own, which the program does not find by its name.
+            CompilerParameters cp = new CompilerParameters(new string[] { "System.dll", "System.Windows.Forms.dll", TestFiles.ProgramFile("EPControl.dll"), TestFiles.ProgramFile("Performer.dll") },
+                Path.Combine(TestFiles.NewFolder(), "OutsidePerformers.dll"));
+            CompilerResults cr = new CSharpCodeProvider().CompileAssemblyFromSource(cp,
+                "[System.Serializable] public class OutsideTimer : Performer.Performer { public OutsideTimer() : base(0, null, new System.Windows.Forms.Timer()) { } }");
+            Assert.Empty(cr.Errors);
+            frmMain main = ProjectTests.OpenApp();
+            frmMain.objApp.AddNewChild((IPerformer)Activator.CreateInstance(cr.CompiledAssembly.GetType("OutsideTimer")));
+            main.objPrj.SaveAppData(frmMain.objApp);
+            string s = start(frmMain.sPrjFile);
+            Assert.DoesNotContain("dialog dlgAppType", s);
+            Assert.Contains("application performers Timer1", s);
         }
 
         [Fact]
