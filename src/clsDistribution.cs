@@ -291,7 +291,7 @@ namespace EP
 			}
 			string[] own = new string[] { "ep.exe", "update.exe", "monitor.exe", "install.exe", "cabarc.exe",
 				"autorun.exe", "autorun.inf", "ep.prj0", "eplib.mdb", "dist.mdb", "epui.mdb", "ep.exe.config",
-				"setupfiles.jpg", "installlib.dll", "installlib_98.dll", "update.exe.config", "monitor.exe.config",
+				"setupfiles.jpg", "ep.jpg", "installlib.dll", "installlib_98.dll", "update.exe.config", "monitor.exe.config",
 				"install.exe.config", "cabarc.exe.config", "autorun.exe.config" };
 			for (int i = 0; i < own.Length; i++)
 			{

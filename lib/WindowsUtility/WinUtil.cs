@@ -716,7 +716,7 @@ namespace WindowsUtility
 				if (!string.IsNullOrEmpty(workDir))
 					sb.Append("Path=").Append(workDir).Append('\n');
 				if (!string.IsNullOrEmpty(icon))
-					sb.Append("Icon=").Append(icon).Append('\n');
+					sb.Append("Icon=").Append(string.IsNullOrEmpty(workDir) ? icon : Path.Combine(workDir, icon)).Append('\n'); // a relative icon is in the working folder
 				if (!string.IsNullOrEmpty(category))
 					sb.Append("X-Group=").Append(category).Append('\n');
 				sb.Append("Terminal=false\n");

@@ -259,6 +259,7 @@ namespace TALSADEX
             // 
             // dlgSetupWizard3
             // 
+            this.AutoScale = false; // Mono's auto-scaling would scale the Resize layout once more
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.ClientSize = new System.Drawing.Size(522, 421);
             this.Controls.Add(this.chkUpdates);

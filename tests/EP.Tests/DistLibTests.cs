@@ -132,6 +132,8 @@ namespace EP.Tests
             Assert.True(copy.CopyFile(a, ref name, out copied) && copied);
             Assert.True(copy.CopyFile(b, ref name, out copied) && copied);
             Assert.True(db.FileExists(a) && db.FileExists(b));
+            // the start picture beside ep.exe is the program's own, so it stays out of OS/
+            Assert.Contains("ep.jpg", new clsDistribution().SysFiles());
             // only b changes; the delta release, as clsDeltaRelease.MakeDistribution makes it
             File.SetLastWriteTimeUtc(b, DateTime.UtcNow);
             clsDeltaRelease rel = db.CreateNewRelease("lan");
