@@ -265,22 +265,6 @@ namespace EP
 					}
 				}
 			}
-			try
-			{
-				object[] objs = (object[])info.GetValue("children", typeof(object[]));
-				if (objs != null)
-				{
-					for (int i = 0; i < objs.Length; i++)
-					{
-						IPerformer p = objs[i] as IPerformer;
-						if (p != null)
-							children.Add(p);
-					}
-				}
-			}
-			catch
-			{
-			}
 			byte[][] data = null;
 			string[][] types = null;
 			try
