@@ -651,6 +651,9 @@ namespace EP {
 		/// When the grid holds no performer, the first performer in the combo is marked changed.
 		/// </summary>
 		private void propertyGrid1_PropertyValueChanged(object s, PropertyValueChangedEventArgs e) {
+			// The grid edits the object an application performer wraps: the application is changed.
+			if(frmMain.objApp != null && Array.IndexOf(frmMain.objApp.GetChildren(), lstProperty.objPerformer) >= 0)
+				((IProperties)frmMain.objApp).Changed = true;
 			Performer.Performer pf = propertyGrid1.SelectedObject as Performer.Performer;
 			if(pf != null){
 				pf.Changed = true;

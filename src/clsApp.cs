@@ -285,7 +285,12 @@ namespace EP
 						PerformerSaver.FindType(types[i][k], types[i][k + 1], types[i][k + 2]);
 					IPerformer p = PerformerSaver.Deserialize(data[i]) as IPerformer;
 					if (p != null)
+					{
+						// The child makes its events now, so the handlers loaded with the
+						// application (clsPrjDB.LoadAppObject) find them.
+						p.OnDeserialize();
 						children.Add(p);
+					}
 				}
 				catch (Exception ex)
 				{
@@ -474,6 +479,10 @@ namespace EP
 				if (children[i] != null && children[i].GetType().IsSerializable)
 				{
 					Type t = children[i].GetType();
+					// Each value is read fresh, as PerformerSaver does for a page's performers: the
+					// property window edits the wrapped object itself.
+					for (int k = 0; k < ((IPerformer)children[i]).Count; k++)
+						((IPerformer)children[i]).getProperty(k, null);
 					object o = PerformerWrapper.WrappedObject((IPerformer)children[i]);
 					Type tw = o == null ? t : o.GetType();
 					kids.Add(PerformerSaver.Serialize(children[i]));

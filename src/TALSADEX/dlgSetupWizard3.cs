@@ -243,7 +243,7 @@ namespace TALSADEX
             this.chkInternet.CheckState = System.Windows.Forms.CheckState.Checked;
             this.chkInternet.Location = new System.Drawing.Point(8, 368);
             this.chkInternet.Name = "chkInternet";
-            this.chkInternet.Size = new System.Drawing.Size(128, 24);
+            this.chkInternet.Size = new System.Drawing.Size(144, 24);
             this.chkInternet.TabIndex = 36;
             this.chkInternet.Text = "Include Internet Files";
             this.chkInternet.CheckedChanged += new System.EventHandler(this.chkInternet_CheckedChanged);

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using EP;
 using EPControl;
@@ -136,6 +137,51 @@ namespace EP.Tests
             back.AddNewChild(added);
             Assert.Equal("Timer2", kept.InstanceName);
             Assert.Equal("Timer2_1", added.InstanceName);
+        }
+
+        /// <summary>Saves the application with a Timer child, then opens it as opening the file does.</summary>
+        private static IPerformer saveAndReopenTimer(Action<frmMain, IPerformer> edit)
+        {
+            frmMain main = ProjectTests.OpenApp();
+            DataLanguageTests.LoadTestTypes(main);
+            IPerformer t = new TestTimerPerformer();
+            frmMain.objApp.AddNewChild(t);
+            edit(main, t);
+            main.objPrj.SaveAppData(frmMain.objApp);
+            main.objPrj.LoadMainAppObject(enumAppTypes.Desktop, false);
+            return frmMain.objApp.GetChild(0);
+        }
+
+        [Fact]
+        public void ApplicationPerformerKeepsItsHandlerInDesignAfterReopening()
+        {
+            // Tick (after Disposed) of the Timer runs an action
+            int tick = Performer.Performer.EVENTID_BASE + 1;
+            IPerformer back = saveAndReopenTimer(delegate (frmMain main, IPerformer t)
+            {
+                clsAction act = new clsAction();
+                act.PrjID = 1;
+                act.sName = "Stop";
+                main.objPrj.SaveAction(act);
+                main.objPrj.SaveEventHandler(0, t.ID, tick, act.nID, 1);
+            });
+            Assert.True(back.getEventByID(tick).hasHandler());
+        }
+
+        [Fact]
+        public void ApplicationPerformerKeepsValuesEditedOnItsObject()
+        {
+            IPerformer back = saveAndReopenTimer(delegate (frmMain main, IPerformer t)
+            {
+                main.objPrj.SaveAppData(frmMain.objApp);
+                // the property window's grid edits the wrapped Timer itself
+                FRMproperty wnd = new FRMproperty();
+                wnd.showPerformer(t);
+                ((Timer)PerformerWrapper.WrappedObject(t)).Interval = 250;
+                typeof(FRMproperty).GetMethod("propertyGrid1_PropertyValueChanged", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wnd, new object[] { null, null });
+                wnd.Dispose();
+            });
+            Assert.Equal(250, ((Timer)PerformerWrapper.WrappedObject(back)).Interval);
         }
 
         [Fact]
