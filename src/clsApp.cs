@@ -476,16 +476,17 @@ namespace EP
 			ArrayList types = new ArrayList();
 			for (int i = 0; i < children.Count; i++)
 			{
-				if (children[i] != null && children[i].GetType().IsSerializable)
+				IPerformer p = children[i] as IPerformer;
+				if (p != null && p.GetType().IsSerializable)
 				{
-					Type t = children[i].GetType();
+					Type t = p.GetType();
 					// Each value is read fresh, as PerformerSaver does for a page's performers: the
 					// property window edits the wrapped object itself.
-					for (int k = 0; k < ((IPerformer)children[i]).Count; k++)
-						((IPerformer)children[i]).getProperty(k, null);
-					object o = PerformerWrapper.WrappedObject((IPerformer)children[i]);
+					for (int k = 0; k < p.Count; k++)
+						p.getProperty(k, null);
+					object o = PerformerWrapper.WrappedObject(p);
 					Type tw = o == null ? t : o.GetType();
-					kids.Add(PerformerSaver.Serialize(children[i]));
+					kids.Add(PerformerSaver.Serialize(p));
 					types.Add(new string[] { t.FullName, t.Assembly.FullName, t.Assembly.Location, tw.FullName, tw.Assembly.FullName, tw.Assembly.Location });
 				}
 			}
@@ -817,15 +818,9 @@ namespace EP
 			}
 			if (p.ID <= 0 || bClash)
 				p.ID = nMax + 1;
-			// A new one is named as on pages (EPForm.GetNewControlName): type name and ID.
+			// A new one is named as on pages: type name and ID.
 			if (p.InstanceName == null || p.InstanceName.Length == 0)
-			{
-				string sBase = p.StaticTypeName == null ? "Performer" : p.StaticTypeName.Replace(" ", "");
-				string sName = sBase + p.ID.ToString();
-				for (int k = 1; !CheckNewChildName(p, sName); k++)
-					sName = sBase + p.ID.ToString() + "_" + k.ToString();
-				p.InstanceName = sName;
-			}
+				p.InstanceName = EPForm.NewPerformerName(p.StaticTypeName, p.ID, delegate (string s) { return !CheckNewChildName(p, s); });
 			p.ParentID = 0;
 			children.Add(p);
 			bDirty = true;

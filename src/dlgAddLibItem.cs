@@ -274,10 +274,10 @@ namespace EP
 
 		private void collectChildren(LibItemData item, clsPrjDB prj, clsADODB db, int pageID, Control parent)
 		{
+			EPForm page = parent.FindForm() as EPForm;
 			for (int i = 0; i < parent.Controls.Count; i++)
 			{
 				IPerformer p = parent.Controls[i] as IPerformer;
-				EPForm page = parent.FindForm() as EPForm;
 				if (p == null && page != null)
 					p = Performer.Performer.FindPerformerByObject(page.Children, parent.Controls[i]);
 				if (p != null)

@@ -456,12 +456,17 @@ namespace EPControl
 		/// <summary>A name no performer of the page has: the type name and the ID (e.g. "Button3").</summary>
 		public string GetNewControlName(string StaticTypeName, int nNewID)
 		{
+			return NewPerformerName(StaticTypeName, nNewID, delegate(string s){ return nameUsed(s, null); });
+		}
+		/// <summary>Type name (no spaces) and ID, with _1, _2 ... added while the name is used.</summary>
+		public static string NewPerformerName(string StaticTypeName, int nNewID, Predicate<string> used)
+		{
 			string sBase = StaticTypeName == null ? "Performer" : StaticTypeName.Replace(" ", "");
 			if(sBase.Length == 0)
 				sBase = "Performer";
 			string s = sBase + nNewID.ToString();
 			int k = 1;
-			while(nameUsed(s, null))
+			while(used(s))
 			{
 				s = sBase + nNewID.ToString() + "_" + k.ToString();
 				k++;
