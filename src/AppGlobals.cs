@@ -180,7 +180,8 @@ namespace EP
 		#region Serialize
 		/// <summary>
 		/// The keys are "id", then count "c" with entries "i0", "i1"..., then count "c2" with
-		/// entries "i20", "i21".... The constructor below reads the same keys, so renaming one
+		/// entries "i20", "i21"..., or "e0", "e1"... when the main list has more than 20 entries.
+		/// The constructor below reads the same keys, so renaming one
 		/// breaks loading of settings saved earlier.
 		/// </summary>
 		public void GetObjectData(SerializationInfo info, StreamingContext context )
@@ -192,11 +193,12 @@ namespace EP
 			{
 				info.AddValue("i"+i.ToString(),ActionIDs[i]);
 			}
+			string key2 = (Count1 > 20) ? "e" : "i2";
 			c = Count2;
 			info.AddValue("c2", c);
 			for(int i=0; i<c; i++)
 			{
-				info.AddValue("i2"+i.ToString(),ActionIDs2[i]);
+				info.AddValue(key2+i.ToString(),ActionIDs2[i]);
 			}
 		}
 		protected TaskBreakPoints(SerializationInfo info, StreamingContext context)
@@ -219,9 +221,10 @@ namespace EP
 				if(c > 0)
 				{
 					ActionIDs2 = new int[c];
+					string key2 = (Count1 > 20) ? "e" : "i2";
 					for(int i=0; i<c; i++)
 					{
-						ActionIDs2[i] = info.GetInt32("i2"+i.ToString());
+						ActionIDs2[i] = info.GetInt32(key2+i.ToString());
 					}
 				}
 			}

@@ -40,12 +40,18 @@ namespace EP.Tests
             bps.AddBreakPoint(7, 4, true);
             bps.AddBreakPoint(9, 1, false);
             bps.DeleteBreakPoint(9, 1, false);
+            // a list with more than 20 held actions and one in its ELSE branch
+            for (int a = 100; a <= 120; a++)
+                bps.AddBreakPoint(8, a, false);
+            bps.AddBreakPoint(8, 5, true);
             BreakPoints.SaveBreakPoints(bps);
             BreakPoints loaded = BreakPoints.LoadBreakPoints();
             Assert.True(loaded.IsAtBreakPoint(7, 3, false));
             Assert.True(loaded.IsAtBreakPoint(7, 4, true));
             Assert.False(loaded.IsAtBreakPoint(7, 4, false));
             Assert.False(loaded.IsAtBreakPoint(9, 1, false));
+            Assert.True(loaded.IsAtBreakPoint(8, 120, false));
+            Assert.True(loaded.IsAtBreakPoint(8, 5, true));
             BreakPoints.SaveBreakPoints(null);
             Assert.Null(BreakPoints.LoadBreakPoints());
         }
