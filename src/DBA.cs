@@ -323,14 +323,22 @@ namespace EP
             bool IsReadOnly = ((((int)fa) & (int)1) != 0);
             if (IsReadOnly)
                 fi.Attributes = System.IO.FileAttributes.Normal;
-            OleDbConnection cn = OpenConnection2();
+            OleDbConnection cn = null;
+            try
+            {
+            cn = OpenConnection2();
             OleDbCommand cmd = cn.CreateCommand();
             cmd.CommandText = sSQL;
             cn.StateChange += new System.Data.StateChangeEventHandler(this.cn_StateChange);
             cmd.ExecuteNonQuery();
-            cn.Close();
+            }
+            finally
+            {
+            if (cn != null)
+                cn.Close();
             if (IsReadOnly)
                 fi.Attributes = fa;
+            }
         }
         public void ExecuteSQL(string sSQL)
 		{
@@ -360,7 +368,10 @@ namespace EP
 			bool IsReadOnly = ((((int)fa)&(int)1) != 0);
 			if (IsReadOnly)
 				fi.Attributes = System.IO.FileAttributes.Normal;
-			OleDbConnection cn = OpenConnection2();
+			OleDbConnection cn = null;
+			try
+			{
+			cn = OpenConnection2();
 			OleDbCommand cmd = cn.CreateCommand();
 			cmd.CommandText = sSQL;
 			OleDbParameter pr = cmd.CreateParameter();
@@ -383,8 +394,14 @@ namespace EP
 			// attribute is restored.
 			if (bSetUpdateTime)
                 SetChangeFlag();
+			}
+			finally
+			{
+			if (cn != null)
+				cn.Close();
             if (IsReadOnly)
 				fi.Attributes = fa;
+			}
 		}
 		public void ExecuteSQL(string sSQL, string fld1, byte[] bs1, string fld2, byte[] bs2)
 		{
@@ -393,7 +410,10 @@ namespace EP
 			bool IsReadOnly = ((((int)fa)&(int)1) != 0);
 			if (IsReadOnly)
 				fi.Attributes = System.IO.FileAttributes.Normal;
-			OleDbConnection cn = OpenConnection2();
+			OleDbConnection cn = null;
+			try
+			{
+			cn = OpenConnection2();
 			OleDbCommand cmd = cn.CreateCommand();
 			cmd.CommandText = sSQL;
 			OleDbParameter pr = cmd.CreateParameter();
@@ -428,8 +448,14 @@ namespace EP
 			cn.Close();
 			if (bSetUpdateTime)
                 SetChangeFlag();
+			}
+			finally
+			{
+			if (cn != null)
+				cn.Close();
             if (IsReadOnly)
 				fi.Attributes = fa;
+			}
 		}
 		public void ExecuteSQL(string sSQL, string fld1, byte[] bs1, string fld2, byte[] bs2, string fld3, byte[] bs3)
 		{
@@ -438,7 +464,10 @@ namespace EP
 			bool IsReadOnly = ((((int)fa)&(int)1) != 0);
 			if (IsReadOnly)
 				fi.Attributes = System.IO.FileAttributes.Normal;
-			OleDbConnection cn = OpenConnection2();
+			OleDbConnection cn = null;
+			try
+			{
+			cn = OpenConnection2();
 			OleDbCommand cmd = cn.CreateCommand();
 			cmd.CommandText = sSQL;
 			OleDbParameter pr = cmd.CreateParameter();
@@ -487,8 +516,14 @@ namespace EP
 			cn.Close();
 			if (bSetUpdateTime)
                 SetChangeFlag();
+			}
+			finally
+			{
+			if (cn != null)
+				cn.Close();
             if (IsReadOnly)
 				fi.Attributes = fa;
+			}
         }
         /// <summary>
         /// Each UTF-16 char of the string column becomes two bytes, low byte first: "AB" gives 41
