@@ -276,6 +276,7 @@ namespace EP
             this.lstToolbox.Name = "lstToolbox";
             this.lstToolbox.Size = new System.Drawing.Size(200, 216);
             this.lstToolbox.TabIndex = 0;
+            this.lstToolbox.SelectedIndexChanged += new System.EventHandler(this.toolboxSelectedIndexChanged);
             // 
             // treeView1
             // 
