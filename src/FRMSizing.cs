@@ -90,12 +90,14 @@ namespace EP
 			// When the cursor crosses to the left of or above the start point, the form moves so
 			// the start point stays at its far edge; equal coordinates leave the size unchanged.
 			if(p.X>x0){
+				Left = x0;
 				Width = p.X - x0;
 			}else if(p.X < x0){
 				Width = x0 - p.X;
 				Left = p.X;
 			}
 			if(p.Y > y0){
+				Top = y0;
 				Height = p.Y - y0;			
 			}else if(p.Y < y0){
 				Height = y0 - p.Y;
