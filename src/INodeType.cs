@@ -142,6 +142,8 @@ namespace EP
 			obj.sName = sName;
 			obj.sDesc = sDesc;
 			obj.IsFinal = IsFinal;
+			obj.IsProp = IsProp;
+			obj.parent = parent;
 			obj.owner = owner;
 			obj.ReadOnly = ReadOnly;
 
