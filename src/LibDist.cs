@@ -245,14 +245,15 @@ namespace EP
                                         if (name.Length > 0)
                                         {
                                             string name2 = clsPropFile.GetFilePath(name);
-                                            if (System.IO.File.Exists(name2) && CopyFile(name2, ref sNewConn, out bNew))
+                                            string sCellFile = "";
+                                            if (System.IO.File.Exists(name2) && CopyFile(name2, ref sCellFile, out bNew))
                                             {
                                                 // The WHERE clause matches the old value, so every
                                                 // row that names the same file is rewritten by one
                                                 // statement. Rows the reader meets later with that
                                                 // value then match nothing. Single quotes are
                                                 // doubled for the SQL literal.
-                                                s = "UPDATE [" + tableDist.TableName + "] SET [" + rdr.GetName(k2) + "]='" + sNewConn.Replace("'", "''") + "' WHERE [" + rdr.GetName(k2) + "]='" + name.Replace("'", "''") + "'";
+                                                s = "UPDATE [" + tableDist.TableName + "] SET [" + rdr.GetName(k2) + "]='" + sCellFile.Replace("'", "''") + "' WHERE [" + rdr.GetName(k2) + "]='" + name.Replace("'", "''") + "'";
                                                 try
                                                 {
                                                     OleDbCommand cmd = dbConnNew.CreateCommand();
@@ -438,14 +439,17 @@ namespace EP
 				// A new dictionary is built rather than editing the one being enumerated. Empty
 				// entries are left out of it.
 				System.Collections.Specialized.ListDictionary list2 = new System.Collections.Specialized.ListDictionary();
+				bool bTmp;
 				foreach ( DictionaryEntry ob in or2 )
 				{
 					s = ob.Value.ToString ( );
 					if ( s.Length > 0 ) 
 					{
 						s = EPControl.clsPropFile.GetFilePath ( s );
-						if ( this.CopyFile ( s, ref sRetFile, out bNeedCopy ) )
+						if ( this.CopyFile ( s, ref sRetFile, out bTmp ) )
 						{
+							if ( bTmp )
+								bNeedCopy = true;
 							// Each language keeps its key. Files that cannot be distributed keep
 							// their original value.
 							list2.Add ( ob.Key, sRetFile );
@@ -479,11 +483,11 @@ namespace EP
 					if ( s.Length > 0 ) 
 					{
 						s = EPControl.clsPropFile.GetFilePath ( s );
-						this.CopyFile ( s, ref sRetFile, out bNeedCopy );
+						bool bCopyDone = this.CopyFile ( s, ref sRetFile, out bNeedCopy );
 						// sRetFile also carries paths over from earlier calls within this method.
 						// Here it is always empty on entry, so a non-empty value means CopyFile
 						// produced a path.
-						if ( sRetFile.Length > 0 )
+						if ( bCopyDone && sRetFile.Length > 0 )
 						{
 							p.setProperty ( sRetFile );
 							bRet = true;
@@ -1157,7 +1161,7 @@ namespace EP
 				{
 					try
 					{
-						sql = "Create Table TaskActions2 (TaskID INTEGER, ActionID INTEGER,ActionOrder INTEGER)";
+						sql = "Create Table TaskActions2 (PrjID INTEGER, TaskID INTEGER, ActionID INTEGER,ActionOrder INTEGER)";
 						db.ExecuteSQL(sql);
 						sql = "Create Index TAMainIndex2 ON TaskActions2(TaskID,ActionID,ActionOrder)";
 						db.ExecuteSQL(sql);
