@@ -116,7 +116,7 @@ namespace EP
 						// Walks up the ParentTask chain; if an ancestor has the called ID, the
 						// nested node is still added but not expanded, so a self-calling task does
 						// not recurse forever.
-						bool loop = false;
+						bool loop = act.objTask == this.objContainerTask;
 						clsTask task = act.objTask.ParentTask;
 						while (task != null)
 						{
@@ -130,7 +130,7 @@ namespace EP
 
 						// Links an unparented called task to this one, so a later cycle check from
 						// inside it can walk back up through this task.
-						if (act.objTask.ParentTask == null)
+						if (act.objTask.ParentTask == null && act.objTask != this.objContainerTask)
 							act.objTask.ParentTask = this.objContainerTask;
 						Actions[i] = new EventLinkDest(LinkSource, act.objTask);
 						Actions[i].Level = this.Level + 1;
@@ -158,7 +158,7 @@ namespace EP
 					//Action is a call task. load them as's well
 					if (act.objTask != null)
 					{
-						bool loop = false;
+						bool loop = act.objTask == this.objContainerTask;
 						clsTask task = act.objTask.ParentTask;
 						while (task != null)
 						{
@@ -170,7 +170,7 @@ namespace EP
 							task = task.ParentTask;
 						}
 
-						if (act.objTask.ParentTask == null)
+						if (act.objTask.ParentTask == null && act.objTask != this.objContainerTask)
 							act.objTask.ParentTask = this.objContainerTask;
 						Actions[i + c1] = new EventLinkDest(LinkSource, act.objTask);
 						Actions[i + c1].Level = this.Level + 1;
