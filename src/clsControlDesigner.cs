@@ -265,7 +265,7 @@ namespace EP
 		public void designResize(object sender, EPSTDEventArgs e)
 		{
 			if (bSelected)
-				SetSelection();
+				ShowSelection();
 		}
 
 		public void designMouseDownWin(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -986,7 +986,7 @@ namespace EP
 			}
 			if (plug != null)
 				plug.Unplug();
-			ev=null;
+			plug=null;
 
 			ev=performer.getEventByID((ushort)enumControlEvents.EVENT_RESIZE);
 			if (ev!=null)
