@@ -245,10 +245,10 @@ namespace EP
             {
                 //update
                 sStr = "UPDATE [Files] SET DistributePath='";
-                // The update branch writes sFile into DistributePath and never uses newFile; a
+                // The update branch writes newFile into DistributePath; a
                 // changed file is marked Status=0 and Copied=-1 (Jet's true) so UpdateFileDates
                 // and later copies pick it up.
-                sStr += sFile.Replace("'", "''");
+                sStr += newFile.Replace("'", "''");
                 sStr += "',Status=0,NewDateTime='";
                 sStr += s;
                 sStr += "',Copied=-1 WHERE FileID=";
