@@ -97,18 +97,18 @@ namespace EP
 				}
 				else
 				{
-					if (System.DateTime.Now.Minute < 5)
+					if (System.DateTime.Now.Minute % 5 == 0)
 					{
 						if (bHappened == false)
 						{
 							bHappened = true;
+							bRet = true;
 						}
 					}
 					else
 					{
 						bHappened = false;
 					}
-					bRet = bHappened;
 				}
 			}
 			else if (Schedule.nSchedule == enumSchedule.everyDay)
@@ -199,7 +199,13 @@ namespace EP
 					{
 						if (IsNewCommand(pop.rcvMails[i].Subject))
 						{
-							pop.POP_downloadMail(i);
+							if (!pop.POP_downloadMail(i))
+							{
+								sErr = pop.POP_getLastErr();
+								bRet = false;
+								nNewCmdVer = 0;
+								break;
+							}
 						}
 						else if (IsNewRelease(pop.rcvMails[i].Subject))
 						{
@@ -411,8 +417,6 @@ namespace EP
 				if (nNewCmdVer > 0)
 				{
 					clsScheduleReceiveDelta sch = new clsScheduleReceiveDelta();
-					nLastCmdVer = nNewCmdVer;
-					sch.LastCommandVer = nNewCmdVer;
 					string tmp = System.IO.Path.Combine(WorkFolder, System.IO.Path.GetFileNameWithoutExtension(frmMain.sPrjFile));
 					tmp += "_";
 					tmp += System.Convert.ToString(nNewCmdVer);
@@ -425,6 +429,8 @@ namespace EP
 					}
 					else
 					{
+						nLastCmdVer = nNewCmdVer;
+						sch.LastCommandVer = nNewCmdVer;
 						tmp = System.IO.Path.Combine(WorkFolder, System.IO.Path.GetFileNameWithoutExtension(frmMain.sPrjFile));
 						tmp += ".cmd";
 						if (System.IO.File.Exists(tmp))
