@@ -222,10 +222,11 @@ namespace EP
 
 			bool bIsControl;
 			int nko = createNewPerformer(objData.AssemblyIndex, objData.ControlType, objData.ObjectType, pt, out bIsControl);
+			// A failed createNewPerformer returns -1, and then no performer is returned.
+			if(nko < 0)
+				return null;
 			if(bIsControl == true)
 			{
-				// A failed createNewPerformer returns -1 with bIsControl false, so the else branch
-				// then indexes Children with -1.
 				ctrlDesigners[nko].SetSelection();
 				ctrlDesigners[nko].ForLibrary = ForLibrary;
 				// Reading every property from 1 upward is done for the side effects of the
@@ -1100,7 +1101,7 @@ namespace EP
 			{
 				for(int i=0; i<ctrlDesigners.Length; i++)
 				{
-					if((IPerformer)ctrlDesigners[i].ctrl == e.Performer)
+					if((object)ctrlDesigners[i].ctrl == (object)e.Performer)
 						ctrlDesigners[i].SetSelection();
 					else
 						ctrlDesigners[i].ClearSelection();
