@@ -909,14 +909,14 @@ namespace EP
 													propHeader1.objControl.objPageHeader.includeEvent,
 													propHeader1);
 											}
-											else if (v is ActionReturn)
+											else
 											{
-												MethodReturn	ret = ((ActionReturn) v).GetValueOwner() as MethodReturn;
+												MethodReturn	ret = v is ActionReturn ? ((ActionReturn) v).GetValueOwner() as MethodReturn : null;
 
 												// Only return types that are performer types are
 												// shown as sub-performer nodes; other return values
 												// fall through to a plain property node.
-												if (Performer.IsPerformerType(ret.ObjType))
+												if (ret != null && Performer.IsPerformerType(ret.ObjType))
 												{
 													Performer	pr = ((ActionReturn) v).RawData as Performer;
 
@@ -2503,7 +2503,7 @@ namespace EP
 		}
 
 		/// <summary>
-		/// Group roots are added only while the list has fewer than two nodes, so repeated calls do
+		/// Group roots are added only while the list has fewer nodes than the roots added, so repeated calls do
 		/// not add them twice; each sub-group recurses with the same project.
 		/// </summary>
 		public static void loadTasks(
@@ -2512,7 +2512,7 @@ namespace EP
 			int					GroupID,
 			enumTaskSelect		dlgUsage)
 		{
-			if (nodeParent.Count < 2)
+			if (nodeParent.Count < (dlgUsage == enumTaskSelect.onlyAction || dlgUsage == enumTaskSelect.onlyTask ? 1 : 2))
 				AddGroupTaskRoots(nodeParent, PrjID, GroupID, dlgUsage);
 
 			clsActGroup			objGroup;
