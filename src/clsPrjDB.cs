@@ -1191,7 +1191,7 @@ namespace EP
         public clsUserGroup readUserGroup(int GroupID)
         {
             clsUserGroup objU = null;
-            string sql = "SELECT GroupID,GroupName,ParentID From UserGroup GroupID=";
+            string sql = "SELECT GroupID,GroupName,ParentID From UserGroup WHERE GroupID=";
             sql += GroupID.ToString();
             clsRec rc = this.adoObj.GetRecords(sql);
             if (rc.dr.Read())
@@ -3544,13 +3544,13 @@ namespace EP
         public ActionTaskHeader[] GetTasksByAction(int ActID,bool bIsTask)
         {
             ActionTaskHeader[] hs = null;
-            string sql = "SELECT Count(1) FROM TaskActions WHERE ActionID=";
+            string sql = "SELECT Count(1) FROM (SELECT DISTINCT TaskID FROM TaskActions WHERE ActionID=";
             if (bIsTask)
             {
                 sql += "-";
             }
             sql += ActID.ToString();
-            sql += " GROUP BY TaskID";
+            sql += ")";
             int nv = this.adoObj.Get1Int32(sql);
             int j;
             if (nv > 0)
@@ -3614,13 +3614,13 @@ namespace EP
             ActionTaskHeader[] hs = null;
             if (this.bTaskAction2)
             {
-                string sql = "SELECT Count(1) FROM TaskActions2 WHERE ActionID=";
+                string sql = "SELECT Count(1) FROM (SELECT DISTINCT TaskID FROM TaskActions2 WHERE ActionID=";
                 if (bIsTask)
                 {
                     sql += "-";
                 }
                 sql += ActID.ToString();
-                sql += " GROUP BY TaskID";
+                sql += ")";
                 int nv = this.adoObj.Get1Int32(sql);
                 int j;
                 if (nv > 0)
@@ -5108,7 +5108,10 @@ namespace EP
             {
                 return true;
             }
-            ParentID = childID;
+            if (ParentID == childID)
+            {
+                return false;
+            }
             while (ParentID != 0)
             {
                 sql = "SELECT ParentID FROM UserGroup WHERE GroupID=";

@@ -160,6 +160,11 @@ namespace EP.Tests
 			Assert.Equal(1, t.Count2);
 			Assert.Equal("SayElse", t[0, true].sName);
 			Assert.True(t.Enabled);
+			// an action used twice in a branch names its list once
+			db.AddAction2task(id, t[0, false].nID, false, false);
+			db.AddAction2task(id, t[0, true].nID, false, true);
+			Assert.Equal("Greet", Assert.Single(db.GetTasksByAction(t[0, false].nID, false)).TaskName);
+			Assert.Equal("Greet", Assert.Single(db.GetTasksByAction(t[0, true].nID, false)).TaskName);
 		}
 
 		/// <summary>
