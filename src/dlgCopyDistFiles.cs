@@ -418,10 +418,10 @@ namespace EP
 				if (sFile.Length > 0)
 				{
 					sFile = clsPropFile.GetFilePath(sFile);
-					CopyFile(sFile, ref newfile, out bNeedCopy);
+					bool bCopyDone = CopyFile(sFile, ref newfile, out bNeedCopy);
 					// newfile stays empty unless the source exists, so a missing source leaves the
 					// property unchanged.
-					if (newfile.Length > 0)
+					if (bCopyDone && newfile.Length > 0)
 					{
 						p.setProperty(newfile);
 						bRet = true;
