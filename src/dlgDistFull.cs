@@ -543,7 +543,7 @@ namespace EP
 										XCopy(osFolder, sRoot, dlgCopy, serr, error);
 									}
 								}
-								if (objDist.NeedExtraFiles)
+								if (objDist.NeedExtraFiles && !bCancel)
 								{
 									string sOS = sFolder1 + "OS";
 									if (WinUtil.CheckMakeFolder(sOS, "", "", false, out error))
@@ -580,7 +580,7 @@ namespace EP
 					// Per-file copy errors are collected by dlgCopy rather than thrown. Any of
 					// them turns the run into a failure, and dlgCopy is shown afterwards so the
 					// user can see which files failed.
-					if (dlgCopy.GetErrorCount() > 0)
+					if (dlgCopy.GetErrorCount() > 0 || bCancel)
 					{
 						bRet = false;
 					}
