@@ -88,6 +88,7 @@ namespace EP
 			// 
 			// btCancel
 			// 
+			this.btCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.btCancel.Location = new System.Drawing.Point(256, 216);
 			this.btCancel.Name = "btCancel";
 			this.btCancel.TabIndex = 29;
@@ -215,6 +216,7 @@ namespace EP
 			// dlgReplaceHandlerTask
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.CancelButton = this.btCancel;
 			this.ClientSize = new System.Drawing.Size(488, 254);
 			this.Controls.Add(this.chkElse);
 			this.Controls.Add(this.btCancel);
