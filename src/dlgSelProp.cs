@@ -28,6 +28,7 @@ namespace EP
     public clsPerformerProp objRet = null;
     private SubProperty subProp = null;
     private IPerformer objOwner = null;
+    private bool bTopLevel = false;
 
     private string[] txtUI = null;
     public LibItemData objLib = null;
@@ -209,6 +210,7 @@ namespace EP
     public void LoadData(clsPerformerProp p)
     {
       this.objRet = (clsPerformerProp)p.Clone();
+      bTopLevel = true;
       if (objLib == null)
         objOwner = frmMain.objMainForm.findPerformer(objRet.PageID, objRet.PerformerID, 
           true, false);
@@ -338,7 +340,9 @@ namespace EP
         objRet.PropertyID = nProp;
         objRet.AdditionalID = null;
 
-        if (subProp != null)
+        if (bTopLevel)
+          objRet.subProp = null;
+        else if (subProp != null)
           subProp.subProp = null;
 
         IExtraPropertyAttr i = objOwner[nProp] as IExtraPropertyAttr;
@@ -522,7 +526,9 @@ namespace EP
             objRet.AdditionalID = dlg.propIndex;
             objRet.PropertyID = nProp;
             dlg.Dispose();
-            if (subProp != null)
+            if (bTopLevel)
+              objRet.subProp = null;
+            else if (subProp != null)
               subProp.subProp = null;
             this.DialogResult = DialogResult.OK;
             this.Close();
@@ -533,7 +539,9 @@ namespace EP
             objRet.PropertyID = nProp;
             objRet.AdditionalID = null;
 
-            if (subProp != null)
+            if (bTopLevel)
+              objRet.subProp = null;
+            else if (subProp != null)
               subProp.subProp = null;
 
             IExtraPropertyAttr i2 = objOwner[nProp] as IExtraPropertyAttr;
