@@ -457,7 +457,11 @@ namespace EP
 			this.btBack.Enabled=(owner as EP.frmActPerformer!=null);
 
 			// Show it
-			dlgRet=EPControl.clsAppGlobals.ShowModule(this,owner);
+			System.Windows.Forms.DialogResult ret=EPControl.clsAppGlobals.ShowModule(this,owner);
+			if(dlgRet!=System.Windows.Forms.DialogResult.None)
+			{
+				dlgRet=ret;
+			}
 			
 			return dlgRet;
 		}
@@ -622,10 +626,6 @@ namespace EP
 							dlg0.LoadData(p,p.subProp,performer);
 							if(dlg0.ShowDialog(this)==DialogResult.Cancel)
 							{
-								// Add in cache
-								DLGselPage.AddPropertyCache(p,p.ToString());
-								this.DialogResult=DialogResult.Cancel;
-								this.Close();
 								return;
 							}						
 						}
