@@ -2087,20 +2087,21 @@ namespace EP
 						task=frmMain.objMainForm.objPrj.LoadRootTask(dlg.nRetID);
 					if(task!=null)
 					{
-						objTask=task;
+						if(objTask==null)
+							objTask=task;
 						for(int t=0;t<task.Count1;t++)
 						{
 							if(objLib!=null)
-								objLib.AddAction2task(task.nTaskID,task[t,false].nID,task[t,false].nMethodID==-100,false);
+								objLib.AddAction2task(objTask.nTaskID,task[t,false].nID,task[t,false].nMethodID==-100,false);
 							else
-								frmMain.objMainForm.objPrj.AddAction2task(task.nTaskID,task[t,false].nID,task[t,false].nMethodID==-100,false);
+								frmMain.objMainForm.objPrj.AddAction2task(objTask.nTaskID,task[t,false].nID,task[t,false].nMethodID==-100,false);
 						}
 						for(int t=0;t<task.Count2;t++)
 						{
 							if(objLib!=null)
-								objLib.AddAction2task(task.nTaskID,task[t,true].nID,task[t,true].nMethodID==-100,true);
+								objLib.AddAction2task(objTask.nTaskID,task[t,true].nID,task[t,true].nMethodID==-100,true);
 							else
-								frmMain.objMainForm.objPrj.AddAction2task(task.nTaskID,task[t,true].nID,task[t,true].nMethodID==-100,true);
+								frmMain.objMainForm.objPrj.AddAction2task(objTask.nTaskID,task[t,true].nID,task[t,true].nMethodID==-100,true);
 						}
 						//-----------
 						reloadTask();
