@@ -514,6 +514,11 @@ namespace EP
 			return nd;
 		}
 
+		private DataRow GetCurrentRow()
+		{
+			CurrencyManager manager = (CurrencyManager)this.BindingContext[this.ds, "Library"];
+			return ((DataRowView)manager.List[this.dataGrid1.CurrentRowIndex]).Row;
+		}
 		private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			try
@@ -709,7 +714,7 @@ namespace EP
 									{
 										if( ds.Tables[0].Rows.Count > this.dataGrid1.CurrentCell.RowNumber)
 										{
-											int nID = Convert.ToInt32(ds.Tables[0].Rows[this.dataGrid1.CurrentRowIndex][0]);
+											int nID = Convert.ToInt32(this.GetCurrentRow()[0]);
 											LibItemData libData = LibDist.GetLibItemData( nID, item.DBFile);
 											frmMain.objMainForm.objLibItem = libData;
 											if( libData.objApp != null)
@@ -724,7 +729,7 @@ namespace EP
 												if( clsAppGlobals.ShowModule( dlg, this) == DialogResult.OK)
 												{
 													LibDist.Save( dlg.objRet);
-													DataRow rw = ds.Tables[0].Rows[this.dataGrid1.CurrentRowIndex];
+													DataRow rw = this.GetCurrentRow();
 													rw.BeginEdit();
 													// Writes back by position, so the item query must
 													// return ItemID, ItemName, ItemDescription in that
@@ -765,14 +770,14 @@ namespace EP
 									{
 										if( ds.Tables[0].Rows.Count > this.dataGrid1.CurrentCell.RowNumber)
 										{
-											string sText = clsAppGlobals.objUIText.GetText( this.objMsg, 6) + "\r\n " + ds.Tables[0].Rows[this.dataGrid1.CurrentCell.RowNumber][1].ToString();
+											string sText = clsAppGlobals.objUIText.GetText( this.objMsg, 6) + "\r\n " + this.GetCurrentRow()[1].ToString();
 											if( clsAppGlobals.MsgBox( this,sText, this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 											{
 												ADODB objDB = new ADODB( item.DBFile);
 												// The ID goes through Convert.ToInt32, so only a
 												// number is placed in the SQL. Only the Library row
 												// is deleted here.
-												sText = "DELETE FROM Library WHERE ItemID=" + Convert.ToInt32( ds.Tables[0].Rows[this.dataGrid1.CurrentCell.RowNumber][0]).ToString();
+												sText = "DELETE FROM Library WHERE ItemID=" + Convert.ToInt32( this.GetCurrentRow()[0]).ToString();
 												objDB.ExecuteSQL( sText);
 												this.refreshItems( nd);
 											}
@@ -852,7 +857,7 @@ namespace EP
 											ADODB objDB = new ADODB(item.DBFile);
 											// Removes only the link to the selected category; the
 											// item stays in the library.
-											string sQry = "DELETE FROM CatLib WHERE ItemID=" + Convert.ToInt32( ds.Tables[0].Rows[this.dataGrid1.CurrentCell.RowNumber][0]).ToString()
+											string sQry = "DELETE FROM CatLib WHERE ItemID=" + Convert.ToInt32( this.GetCurrentRow()[0]).ToString()
 												+ " AND CatID=" + item.CatID.ToString();
 											objDB.ExecuteSQL( sQry);
 											// Re-runs the selection handler to re-query the grid.
@@ -1041,7 +1046,7 @@ namespace EP
 								if( ds.Tables[0].Rows.Count> this.dataGrid1.CurrentRowIndex)
 								{
 									DragItem = new DragLibItem();
-									DragItem.ItemID = Convert.ToInt32( ds.Tables[0].Rows[this.dataGrid1.CurrentRowIndex][0]);
+									DragItem.ItemID = Convert.ToInt32( this.GetCurrentRow()[0]);
 									DragItem.Cat = item;
 									if( item is LibCat)
 										DragItem.CatID=((LibCat)item).CatID;
