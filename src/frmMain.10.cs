@@ -97,12 +97,7 @@ namespace EP
 		/// </summary>
 		public void toggleDesignRun()
 		{
-			if (clsAppGlobals.bRunOnly) 
-			{
-				this.OnScheduleDeltaUpdate(null, null);
-				return;
-			}
-			else if (clsAppGlobals.RunMode && !this.canDesign()){
+			if (clsAppGlobals.bRunOnly || (clsAppGlobals.RunMode && !this.canDesign())){
 				this.OnScheduleDeltaUpdate(null, null);
 				if (clsAppGlobals.bRunOnly)
 				{
