@@ -1183,6 +1183,9 @@ namespace EP
                     o = new EPControl.clsPerformerProp();
                     pv = (EPControl.clsPerformerProp)o;
                 }
+                int nOldPageID = pv.PageID;
+                int nOldPerformerID = pv.PerformerID;
+                EPControl.SubProperty oldSubProp = pv.subProp;
                 pv.PageID = dlg.objProp.objControl.objPageHeader.pageID;
                 pv.PerformerID = dlg.objProp.objControl.ControlID;
                 IPerformer objP = findPerformer(pv.PageID, pv.PerformerID, true, false);
@@ -1197,6 +1200,9 @@ namespace EP
                     sdlg.LoadData(pv, pv.subProp, objP);
                     if (EPControl.clsAppGlobals.ShowModule(sdlg, this) != DialogResult.OK)
                     {
+                        pv.PageID = nOldPageID;
+                        pv.PerformerID = nOldPerformerID;
+                        pv.subProp = oldSubProp;
                         return false;
                     }
                 }
