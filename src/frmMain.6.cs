@@ -304,7 +304,7 @@ namespace EP
 			{
 				clsEPDesignTools.OnAppRestore();
 
-				if (objDesignMain != null)
+				if (objDesignMain != null && objDesignMain.IsDisposed == false)
 				{
 					objDesignMain.Show();
 				}
@@ -414,7 +414,7 @@ namespace EP
 						break;
 
 					case frmDesignMain.enumDockType.Right:
-						if (e.X >= (Width - 3))
+						if (e.X >= (ClientSize.Width - 3))
 						{
 							bDesignMainHidden = false;
 							if (objDesignMain != null) objDesignMain.Show();
@@ -422,7 +422,7 @@ namespace EP
 						break;
 
 					case frmDesignMain.enumDockType.Bottom:
-						if (e.Y >= (Height - 3))
+						if (e.Y >= (ClientSize.Height - 3))
 						{
 							bDesignMainHidden = false;
 							if (objDesignMain != null) objDesignMain.Show();
@@ -633,6 +633,7 @@ namespace EP
 					frm.OnDeserialize2();
 				}
 
+				if(FoundPage != null) objPageRing.RemovePage(FoundPage);
 				if(FoundPage != null) FoundPage.Close();
 			}
 		}
