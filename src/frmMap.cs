@@ -138,8 +138,8 @@ namespace EP
 			picSepV.BringToFront();
 			picSep.BringToFront();
 
-			// Every new map reloads the shared breakpoint set and replaces the one in memory.
-			breaks = BreakPoints.LoadBreakPoints();
+			// The shared breakpoint set is loaded from storage only when none is in memory.
+			if (breaks == null) breaks = BreakPoints.LoadBreakPoints();
 		}
 
 		static public void ResetCurDebugID()
@@ -1412,7 +1412,7 @@ namespace EP
 	
 				// A non-negative page and control pair highlights in yellow the actions owned by
 				// that icon.
-				if (pageID >= 0 && ctrlID >= 0)
+				if (pageID >= 0 && ctrlID >= 0 && ((EventLinkDestAction) LinkedObj).ActionOwner != null)
 				{
 					if (pageID == ((EventLinkDestAction) LinkedObj).ActionOwner.PageID
 						&& ctrlID == ((EventLinkDestAction) LinkedObj).ActionOwner.ControlID)
@@ -2724,22 +2724,22 @@ namespace EP
 							lstProperty.Items.Clear();
 					}
 				}
+			}
 
-				for(int i = 0; i < this.Controls.Count; i++)
+			for(int i = 0; i < this.Controls.Count; i++)
+			{
+				MapObject obj = this.Controls[i] as MapObject;
+				if (obj != null) 
 				{
-					MapObject obj = this.Controls[i] as MapObject;
-					if (obj != null) 
+					if (obj.Performer != null)
 					{
-						if (obj.Performer != null)
+						if (obj.Performer.ParentID == -1)		// Map a page
 						{
-							if (obj.Performer.ParentID == -1)		// Map a page
-							{
-								if (obj.Performer.ID == Performer.ID) 
-									obj.InScope = false;
-							}
-							else if (obj.Performer.ParentID == Performer.ID)
+							if (obj.Performer.ID == Performer.ID) 
 								obj.InScope = false;
 						}
+						else if (obj.Performer.ParentID == Performer.ID)
+							obj.InScope = false;
 					}
 				}
 			}
