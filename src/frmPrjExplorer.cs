@@ -165,6 +165,7 @@ namespace EP
 				{
 					components.Dispose();
 				}
+				clsEPDesigner.OnAddPerformer -= new EPControl.fnNotify(clsEPDesigner_OnAddPerformer);
 			}
 			base.Dispose( disposing );
 		}
@@ -1258,6 +1259,11 @@ namespace EP
 		{
 			if (e.Button == MouseButtons.Right)
 			{
+				TreeNode ndHit = treeView1.GetNodeAt(e.X, e.Y);
+				if (ndHit != null)
+				{
+					treeView1.SelectedNode = ndHit;
+				}
 				if (treeView1.SelectedNode != null)
 				{
 					System.Drawing.Point p = new System.Drawing.Point(e.X, e.Y);
@@ -1521,7 +1527,7 @@ namespace EP
 				// Visual controls are deleted through the form designer. Non-visual components,
 				// and Performer-wrapped ones, also go through DeleteNonUIComponent. The tree node
 				// is removed only when that path ran.
-				if (c != null)
+				if (c != null && designer != null)
 				{
 					clsEPDesigner.onDesign_DeleteControl(designer.OwnerPage, objH.owner);
 				}
