@@ -133,11 +133,17 @@ namespace EP
             this.dragData = null;
         }
 
+        private DataRow GetCurrentRow()
+        {
+            CurrencyManager manager = (CurrencyManager)this.BindingContext[this.ds, "Account"];
+            return ((DataRowView)manager.List[this.dataGrid1.CurrentRowIndex]).Row;
+        }
+
         private void dataGrid1_CurrentCellChanged(object sender, EventArgs e)
         {
             if (this.dataGrid1.CurrentRowIndex >= 0)
             {
-                DataRow row = this.ds.Tables["Account"].Rows[this.dataGrid1.CurrentRowIndex];
+                DataRow row = this.GetCurrentRow();
                 if (frmMain.objMainForm.SameUser((int)row[0]))
                 {
                     // Users may always open the rights of their own account. For others it follows
@@ -165,7 +171,7 @@ namespace EP
                 if ((this.dataGrid1.CurrentRowIndex >= 0) && (this.treeView1.SelectedNode != null))
                 {
                     DataRow row = null;
-                    row = this.ds.Tables["Account"].Rows[this.dataGrid1.CurrentRowIndex];
+                    row = this.GetCurrentRow();
                     clsUserGroup objNodeTypeData = ((clsObjNodeType)this.treeView1.SelectedNode.Tag).data as clsUserGroup;
                     int groupID = objNodeTypeData.GroupID;
                     if (groupID == 0)
@@ -205,7 +211,7 @@ namespace EP
         {
             if (this.dataGrid1.CurrentRowIndex >= 0)
             {
-                DataRow row = this.ds.Tables["Account"].Rows[this.dataGrid1.CurrentRowIndex];
+                DataRow row = this.GetCurrentRow();
                 int accID = (int)row[0];
                 // The checks run in order: no deleting yourself while logged in, and no deleting
                 // the only admin. Full deletion needs admin rights over the account.
@@ -275,7 +281,7 @@ namespace EP
         {
             if (this.dataGrid1.CurrentRowIndex >= 0)
             {
-                DataRow row = this.ds.Tables["Account"].Rows[this.dataGrid1.CurrentRowIndex];
+                DataRow row = this.GetCurrentRow();
                 clsUser objUser = new clsUser();
                 objUser.AccID = (int)row[0];
                 if (frmMain.objMainForm.IsUserAdmin(objUser.AccID, objGroup.GroupID))
@@ -752,7 +758,7 @@ namespace EP
                             {
                                 return;
                             }
-                            DataRow row = this.ds.Tables["Account"].Rows[this.dataGrid1.CurrentRowIndex];
+                            DataRow row = this.GetCurrentRow();
                             flag = frmMain.objMainForm.IsUserAdmin((int)row[0], objNodeTypeData.GroupID);
                         }
                         if (!flag)
@@ -932,7 +938,7 @@ namespace EP
                                 // started.
                                 if ((this.dataGrid1.CurrentRowIndex >= 0) && (this.dragData.objGroup.GroupID != 0))
                                 {
-                                    DataRow row = this.ds.Tables["Account"].Rows[this.dataGrid1.CurrentRowIndex];
+                                    DataRow row = this.GetCurrentRow();
                                     this.ds.Tables["Account"].Rows.Remove(row);
                                 }
                                 frmMain.objMainForm.CheckUserChange(this.dragData.AccID);
