@@ -458,7 +458,7 @@ namespace EP
 
 		private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
-			if(treeView1.SelectedNode == null)
+			if(treeView1.SelectedNode == null || objUser == null)
 				return;
 
 			bool bret;
@@ -714,7 +714,7 @@ namespace EP
 		{
 			// On close, project entries made redundant by the rules below are deleted from
 			// storage.
-			if(objUser.prjPermissions == null)
+			if(objUser == null || objUser.prjPermissions == null)
 				return;
 
 			this.Cursor = Cursors.WaitCursor;
