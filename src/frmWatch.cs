@@ -349,6 +349,7 @@ namespace EP
 								{
 									// free page, controls are not loaded!
 									loadPage = false;
+									node.Nodes.Add(markNode);
 								}
 							}
 						}
