@@ -7,7 +7,7 @@ using Xunit;
 namespace EP.Tests
 {
 	/// <summary>
-	/// Actions, action lists and event handlers (jobs 19-23) as the program keeps them in a copy of
+	/// Actions, action lists and event handlers as the program keeps them in a copy of
 	/// EP.PRJ0 and runs them (frmMain.ExecuteTask); connections as saved by clsPrjDB and RegDataSource.
 	/// </summary>
 	public class ActionTests
@@ -212,7 +212,7 @@ namespace EP.Tests
 		}
 
 		/// <summary>
-		/// Job 40: in run mode a handler whose action is Page2's Show opens Page2 and shows it; with the
+		/// In run mode a handler whose action is Page2's Show opens Page2 and shows it; with the
 		/// application's LogActions flag on, entering run mode opens the action log and the action is written.
 		/// </summary>
 		[Fact]

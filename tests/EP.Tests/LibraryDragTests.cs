@@ -8,7 +8,7 @@ using Xunit;
 
 namespace EP.Tests
 {
-    /// <summary>Library items dragged from the library window onto a design page (job 34).</summary>
+    /// <summary>Library items dragged from the library window onto a design page.</summary>
     public class LibraryDragTests
     {
         /// <summary>A new library file under the program's Lib folder, as New Lib makes it.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace EP.Tests
 {
 	/// <summary>
-	/// The application and page maps (job 24) and the debugger (job 25) on an application of two
+	/// The application and page maps and the debugger on an application of two
 	/// pages, a button on the second and an action list bound to its Click, made through the
 	/// program's own clsPrjDB on a copy of EP.PRJ0.
 	/// </summary>

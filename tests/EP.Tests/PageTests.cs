@@ -8,8 +8,8 @@ using Xunit;
 namespace EP.Tests
 {
     /// <summary>
-    /// Pages: made, saved and read back through clsPrjDB (jobs 9, 13), snapshots for undo/redo and
-    /// copy/paste (job 15), and the performer types registered from DLLs (frmMain.LoadAssemblies).
+    /// Pages: made, saved and read back through clsPrjDB, snapshots for undo/redo and
+    /// copy/paste, and the performer types registered from DLLs (frmMain.LoadAssemblies).
     /// </summary>
     public class PageTests
     {

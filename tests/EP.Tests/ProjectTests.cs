@@ -9,8 +9,8 @@ using Xunit;
 namespace EP.Tests
 {
     /// <summary>
-    /// Pages, page templates and sub-projects (jobs 10, 11) as the explorer's dialogs keep them in a
-    /// copy of EP.PRJ0 through clsPrjDB, and the project explorer itself (job 12).
+    /// Pages, page templates and sub-projects as the explorer's dialogs keep them in a
+    /// copy of EP.PRJ0 through clsPrjDB, and the project explorer itself.
     /// </summary>
     public class ProjectTests
     {

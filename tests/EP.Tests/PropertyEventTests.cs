@@ -9,7 +9,7 @@ namespace EP.Tests
 {
     /// <summary>
     /// Properties keep, convert, copy and save their values; names are checked; application
-    /// performers, grid settings and default values are kept (jobs 14, 16, 17, 18); an event runs
+    /// performers, grid settings and default values are kept; an event runs
     /// the task bound to it.
     /// </summary>
     public class PropertyEventTests

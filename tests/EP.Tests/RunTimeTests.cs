@@ -7,7 +7,7 @@ using Xunit;
 
 namespace EP.Tests
 {
-    /// <summary>Run time: the update schedule, receiving delta releases, kiosk exit (jobs 41-43).</summary>
+    /// <summary>Run time: the update schedule, receiving delta releases, kiosk exit.</summary>
     public class RunTimeTests
     {
         private static string newApp(out string dir)

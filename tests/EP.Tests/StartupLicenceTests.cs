@@ -8,7 +8,7 @@ using Xunit;
 
 namespace EP.Tests
 {
-    /// <summary>Command-line registration and install runs, licence checks (jobs 3, 4, 45).</summary>
+    /// <summary>Command-line registration and install runs, licence checks.</summary>
     public class StartupLicenceTests
     {
         private static string baseValue(string name)

@@ -7,8 +7,8 @@ using Xunit;
 namespace EP.Tests
 {
     /// <summary>
-    /// Log on and off and passwords through frmMain.LogOnOff and its dialogs (job 31); users,
-    /// groups and rights as the users window keeps them through clsPrjDB (job 32).
+    /// Log on and off and passwords through frmMain.LogOnOff and its dialogs; users,
+    /// groups and rights as the users window keeps them through clsPrjDB.
     /// </summary>
     public class UserTests
     {
