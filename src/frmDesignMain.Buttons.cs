@@ -1,4 +1,4 @@
-// frmDesignMain, part 2: the seven buttons of the design bar (ctrlLabel from EPDN), their
+// frmDesignMain: the seven buttons of the design bar (ctrlLabel from EPDN), their
 // handlers, their captions from the main menu texts, and the dock side saved last time.
 using System;
 using System.Drawing;

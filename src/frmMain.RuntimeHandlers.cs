@@ -1,5 +1,5 @@
-// frmMain, part 11: the handlers the main window hands to the shared runtime and hooks to its
-// menus and timers that were not in the other parts: database connections, screen saver, design
+// frmMain: the handlers the main window hands to the shared runtime and hooks to its
+// menus and timers that the other files do not hold: database connections, screen saver, design
 // bar, kiosk timer, map windows, UI language, performer references, minimize, unhandled errors.
 namespace EP
 {
