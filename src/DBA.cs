@@ -52,7 +52,7 @@ namespace EP
 			System.IO.FileInfo fi = new System.IO.FileInfo(sSource);
 			// Bit 1 is FileAttributes.ReadOnly. Returns whether the flag was set, so the caller
 			// knows whether to restore it with resetReadOnly.
-			bool b = ((((int)fi.Attributes)&(int)1) != 0);
+			bool b = ((fi.Attributes & System.IO.FileAttributes.ReadOnly) != 0);
 			if (b)
 				fi.Attributes = fi.Attributes & ~System.IO.FileAttributes.ReadOnly;
 			return b;
@@ -320,7 +320,7 @@ namespace EP
         {
             System.IO.FileInfo fi = new System.IO.FileInfo(sSource);
             System.IO.FileAttributes fa = fi.Attributes;
-            bool IsReadOnly = ((((int)fa) & (int)1) != 0);
+            bool IsReadOnly = ((fa & System.IO.FileAttributes.ReadOnly) != 0);
             if (IsReadOnly)
                 fi.Attributes = System.IO.FileAttributes.Normal;
             OleDbConnection cn = null;
@@ -365,7 +365,7 @@ namespace EP
 		{
 			System.IO.FileInfo fi = new System.IO.FileInfo(sSource);
 			System.IO.FileAttributes fa = fi.Attributes;
-			bool IsReadOnly = ((((int)fa)&(int)1) != 0);
+			bool IsReadOnly = ((fa & System.IO.FileAttributes.ReadOnly) != 0);
 			if (IsReadOnly)
 				fi.Attributes = System.IO.FileAttributes.Normal;
 			OleDbConnection cn = null;
@@ -407,7 +407,7 @@ namespace EP
 		{
 			System.IO.FileInfo fi = new System.IO.FileInfo(sSource);
 			System.IO.FileAttributes fa = fi.Attributes;
-			bool IsReadOnly = ((((int)fa)&(int)1) != 0);
+			bool IsReadOnly = ((fa & System.IO.FileAttributes.ReadOnly) != 0);
 			if (IsReadOnly)
 				fi.Attributes = System.IO.FileAttributes.Normal;
 			OleDbConnection cn = null;
@@ -461,7 +461,7 @@ namespace EP
 		{
 			System.IO.FileInfo fi = new System.IO.FileInfo(sSource);
 			System.IO.FileAttributes fa = fi.Attributes;
-			bool IsReadOnly = ((((int)fa)&(int)1) != 0);
+			bool IsReadOnly = ((fa & System.IO.FileAttributes.ReadOnly) != 0);
 			if (IsReadOnly)
 				fi.Attributes = System.IO.FileAttributes.Normal;
 			OleDbConnection cn = null;

@@ -699,7 +699,7 @@ namespace EP
                     switch (m.Msg)
                     {
                         // Hotkeys are acted on only while this application is active.
-                        case 0x0312://WM_HOTKEY
+                        case EPControl.NativeWIN32.WM_HOTKEY:
                             if (bActivated)
                             {
 

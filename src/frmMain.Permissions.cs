@@ -429,7 +429,7 @@ namespace EP {
 			} else {
 				removeHealthMonitorTimer();
 				if (hWnd != 0) {
-					WindowsUtility.WinUtil.PostMessage((IntPtr)hWnd, 0x0010, 0, 0);	// WM_CLOSE
+					WindowsUtility.WinUtil.PostMessage((IntPtr)hWnd, WindowsUtility.WinUtil.WM_CLOSE, 0, 0);
 					objScreenUpload.hWnd = 0;
 				}
 			}
@@ -617,7 +617,7 @@ namespace EP {
 				clsScreenUpload objScreenUpload = new clsScreenUpload();
 				int hWnd = objScreenUpload.hWnd;
 				if (hWnd != 0) {
-					WindowsUtility.WinUtil.PostMessage((IntPtr)hWnd, 0x0010, 0, 0);	// WM_CLOSE
+					WindowsUtility.WinUtil.PostMessage((IntPtr)hWnd, WindowsUtility.WinUtil.WM_CLOSE, 0, 0);
 					objScreenUpload.hWnd = 0;
 				}
 				tmDeltaReceiver.Enabled = false;
