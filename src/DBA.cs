@@ -326,18 +326,18 @@ namespace EP
             OleDbConnection cn = null;
             try
             {
-            cn = OpenConnection2();
-            OleDbCommand cmd = cn.CreateCommand();
-            cmd.CommandText = sSQL;
-            cn.StateChange += new System.Data.StateChangeEventHandler(this.cn_StateChange);
-            cmd.ExecuteNonQuery();
+                cn = OpenConnection2();
+                OleDbCommand cmd = cn.CreateCommand();
+                cmd.CommandText = sSQL;
+                cn.StateChange += new System.Data.StateChangeEventHandler(this.cn_StateChange);
+                cmd.ExecuteNonQuery();
             }
             finally
             {
-            if (cn != null)
-                cn.Close();
-            if (IsReadOnly)
-                fi.Attributes = fa;
+                if (cn != null)
+                    cn.Close();
+                if (IsReadOnly)
+                    fi.Attributes = fa;
             }
         }
         public void ExecuteSQL(string sSQL)
@@ -371,16 +371,16 @@ namespace EP
 			OleDbConnection cn = null;
 			try
 			{
-			cn = OpenConnection2();
-			OleDbCommand cmd = cn.CreateCommand();
-			cmd.CommandText = sSQL;
-			OleDbParameter pr = cmd.CreateParameter();
-			pr.ParameterName = fld;
-			pr.OleDbType = OleDbType.Binary;
-			if (bs == null)
-			{
-				pr.Value = System.DBNull.Value;
-				pr.Size = 0;
+				cn = OpenConnection2();
+				OleDbCommand cmd = cn.CreateCommand();
+				cmd.CommandText = sSQL;
+				OleDbParameter pr = cmd.CreateParameter();
+				pr.ParameterName = fld;
+				pr.OleDbType = OleDbType.Binary;
+				if (bs == null)
+				{
+					pr.Value = System.DBNull.Value;
+					pr.Size = 0;
 			}
 			else
 			{
@@ -397,10 +397,10 @@ namespace EP
 			}
 			finally
 			{
-			if (cn != null)
-				cn.Close();
-            if (IsReadOnly)
-				fi.Attributes = fa;
+				if (cn != null)
+					cn.Close();
+	            if (IsReadOnly)
+					fi.Attributes = fa;
 			}
 		}
 		public void ExecuteSQL(string sSQL, string fld1, byte[] bs1, string fld2, byte[] bs2)
@@ -413,16 +413,16 @@ namespace EP
 			OleDbConnection cn = null;
 			try
 			{
-			cn = OpenConnection2();
-			OleDbCommand cmd = cn.CreateCommand();
-			cmd.CommandText = sSQL;
-			OleDbParameter pr = cmd.CreateParameter();
-            pr.ParameterName = fld1;
-            pr.OleDbType = OleDbType.Binary;
-			if (bs1 == null)
-			{
-                pr.Value = System.DBNull.Value;
-                pr.Size = 0;
+				cn = OpenConnection2();
+				OleDbCommand cmd = cn.CreateCommand();
+				cmd.CommandText = sSQL;
+				OleDbParameter pr = cmd.CreateParameter();
+	            pr.ParameterName = fld1;
+	            pr.OleDbType = OleDbType.Binary;
+				if (bs1 == null)
+				{
+	                pr.Value = System.DBNull.Value;
+	                pr.Size = 0;
 			}
 			else
 			{
@@ -451,10 +451,10 @@ namespace EP
 			}
 			finally
 			{
-			if (cn != null)
-				cn.Close();
-            if (IsReadOnly)
-				fi.Attributes = fa;
+				if (cn != null)
+					cn.Close();
+	            if (IsReadOnly)
+					fi.Attributes = fa;
 			}
 		}
 		public void ExecuteSQL(string sSQL, string fld1, byte[] bs1, string fld2, byte[] bs2, string fld3, byte[] bs3)
@@ -467,16 +467,16 @@ namespace EP
 			OleDbConnection cn = null;
 			try
 			{
-			cn = OpenConnection2();
-			OleDbCommand cmd = cn.CreateCommand();
-			cmd.CommandText = sSQL;
-			OleDbParameter pr = cmd.CreateParameter();
-            pr.ParameterName = fld1;
-            pr.OleDbType = OleDbType.Binary;
-			if (bs1 == null)
-			{
-                pr.Value = System.DBNull.Value;
-                pr.Size = 0;
+				cn = OpenConnection2();
+				OleDbCommand cmd = cn.CreateCommand();
+				cmd.CommandText = sSQL;
+				OleDbParameter pr = cmd.CreateParameter();
+	            pr.ParameterName = fld1;
+	            pr.OleDbType = OleDbType.Binary;
+				if (bs1 == null)
+				{
+	                pr.Value = System.DBNull.Value;
+	                pr.Size = 0;
 			}
 			else
 			{
@@ -519,10 +519,10 @@ namespace EP
 			}
 			finally
 			{
-			if (cn != null)
-				cn.Close();
-            if (IsReadOnly)
-				fi.Attributes = fa;
+				if (cn != null)
+					cn.Close();
+	            if (IsReadOnly)
+					fi.Attributes = fa;
 			}
         }
         /// <summary>
