@@ -62,52 +62,52 @@ namespace EP {
         /// then the two refused folders. Any failure leaves the dialog open and objDist unchanged.
         /// </summary>
         private void btOK_Click(object sender, EventArgs e) {
-            string str = txtFolder.Text.Trim();
-            if (str.Length <= 0) {
+            string sFolder = txtFolder.Text.Trim();
+            if (sFolder.Length <= 0) {
                 clsAppGlobals.MsgBox(clsAppGlobals.objUIText.GetText(objMsg, 0), Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
-            else if (str.IndexOf("'") >= 0) {
+            else if (sFolder.IndexOf("'") >= 0) {
                 clsAppGlobals.MsgBox(clsAppGlobals.objUIText.GetText(objMsg, 4), Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             else {
-                bool flag = Directory.Exists(str);
-                // Answering No leaves flag false, so the dialog stays open with no further
+                bool bExists = Directory.Exists(sFolder);
+                // Answering No leaves bExists false, so the dialog stays open with no further
                 // message.
-                if (!flag && (clsAppGlobals.MsgBox(clsAppGlobals.objUIText.GetText(objMsg, 1), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)) {
+                if (!bExists && (clsAppGlobals.MsgBox(clsAppGlobals.objUIText.GetText(objMsg, 1), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)) {
                     try {
-                        Directory.CreateDirectory(str);
-                        // The folder is checked again rather than assumed, so flag is true only if
-                        // it really exists. If CreateDirectory throws, flag stays false.
-                        flag = Directory.Exists(str);
+                        Directory.CreateDirectory(sFolder);
+                        // The folder is checked again rather than assumed, so bExists is true only if
+                        // it really exists. If CreateDirectory throws, bExists stays false.
+                        bExists = Directory.Exists(sFolder);
                     }
                     catch (Exception exception) {
-                        string str2 = clsAppGlobals.objUIText.GetText(objMsg, 2);
-                        str2 = str2 + "\r\n";
-                        str2 = str2 + str;
-                        str2 = str2 + "\r\n";
-                        str2 = str2 + exception.Message;
-                        clsAppGlobals.MsgBox(str2, Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        string sMsg = clsAppGlobals.objUIText.GetText(objMsg, 2);
+                        sMsg = sMsg + "\r\n";
+                        sMsg = sMsg + sFolder;
+                        sMsg = sMsg + "\r\n";
+                        sMsg = sMsg + exception.Message;
+                        clsAppGlobals.MsgBox(sMsg, Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
                 }
-                if (flag) {
+                if (bExists) {
                     // Both sides are lower-cased, so "C:\Proj" and "c:\proj" match. The project
                     // file's folder and the program's own folder are both refused.
-                    string str3 = str.ToLower();
-                    string str4 = Path.GetDirectoryName(frmMain.sPrjFile);
-                    str4 = str4.ToLower();
-                    if (str3 == str4) {
+                    string sFolderLower = sFolder.ToLower();
+                    string sRefused = Path.GetDirectoryName(frmMain.sPrjFile);
+                    sRefused = sRefused.ToLower();
+                    if (sFolderLower == sRefused) {
                         clsAppGlobals.MsgBox(clsAppGlobals.objUIText.GetText(objMsg, 3), Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
                     else {
-                        str4 = Path.GetDirectoryName(Application.ExecutablePath);
-                        str4 = str4.ToLower();
-                        if (str3 == str4) {
+                        sRefused = Path.GetDirectoryName(Application.ExecutablePath);
+                        sRefused = sRefused.ToLower();
+                        if (sFolderLower == sRefused) {
                             clsAppGlobals.MsgBox(clsAppGlobals.objUIText.GetText(objMsg, 3), Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }
                         else {
                             // The folder and the CD choice are stored only here, once every check
                             // has passed.
-                            objDist.DistributeFolder = str;
+                            objDist.DistributeFolder = sFolder;
                             objDist.RunFromCD = chkCD.Checked;
                             DialogResult = DialogResult.OK;
                             Close();

@@ -71,33 +71,33 @@ namespace EP {
             objDist.NeedAppFiles = chkApp.Checked;
             objDist.NeedExtraFiles = chkExtra.Checked;
             objDist.NeedLorvazaFiles = chkLorvaza.Checked;
-            bool flag = false;
+            bool bOK = false;
             // The source folder is checked only when setup files are wanted. Otherwise
             // LorvazaSource keeps its previous value.
             if (objDist.NeedLorvazaFiles) {
-                string str = txtFolder.Text;
+                string sFolder = txtFolder.Text;
                 // Entries of zero or one character always fail.
-                if (str.Length > 1) {
-                    if (str[str.Length - 1] == '\\') {
+                if (sFolder.Length > 1) {
+                    if (sFolder[sFolder.Length - 1] == '\\') {
                         // One trailing backslash is dropped before the file name is joined. For
                         // example, "D:\Setup\" becomes "D:\Setup" and is checked as
                         // "D:\Setup\Lorvaza.msi".
-                        str = str.Substring(0, str.Length - 1);
+                        sFolder = sFolder.Substring(0, sFolder.Length - 1);
                     }
                     // LorvazaSource is set only when the folder holds Lorvaza.msi.
-                    if (Directory.Exists(str) && File.Exists(Path.Combine(str, "Lorvaza.msi"))) {
-                        objDist.LorvazaSource = str;
-                        flag = true;
+                    if (Directory.Exists(sFolder) && File.Exists(Path.Combine(sFolder, "Lorvaza.msi"))) {
+                        objDist.LorvazaSource = sFolder;
+                        bOK = true;
                     }
                 }
             }
             else {
-                flag = true;
+                bOK = true;
             }
-            if (!flag) {
+            if (!bOK) {
                 clsAppGlobals.MsgBox(this, clsAppGlobals.objUIText.GetText(objMsg, 0), Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
-            if (flag) {
+            if (bOK) {
                 DialogResult = DialogResult.OK;
                 Close();
             }
