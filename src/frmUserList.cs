@@ -596,14 +596,14 @@ namespace EP
             if (e.Button == MouseButtons.Left)
             {
                 // e.X is relative to the splitter. Adding picSplit.Left turns it into form
-                // coordinates, so num is the starting width plus the pointer's travel. For
+                // coordinates, so nWidth is the starting width plus the pointer's travel. For
                 // example, with the tree 200 wide and a press at e.X 1, x0 is 201; at e.X 21 with
-                // Left still 200, num is 21 - 201 + 200 + 200 = 220.
-                int num = ((e.X - this.x0) + this.width0) + this.picSplit.Left;
+                // Left still 200, nWidth is 21 - 201 + 200 + 200 = 220.
+                int nWidth = ((e.X - this.x0) + this.width0) + this.picSplit.Left;
                 // The new width must stay above 3 and below the client width minus 6.
-                if (num > 3)
+                if (nWidth > 3)
                 {
-                    if (num < (this.ClientSize.Width - 6))
+                    if (nWidth < (this.ClientSize.Width - 6))
                     {
                         // Capture once, so moves keep arriving after the pointer leaves the
                         // 3-pixel bar.
@@ -612,7 +612,7 @@ namespace EP
                             this.bSizing = true;
                             this.picSplit.Capture = true;
                         }
-                        frmMain.objConfig.nUserFormTVsize = num;
+                        frmMain.objConfig.nUserFormTVsize = nWidth;
                         // Relayout with the new width. The handler does not read its arguments.
                         this.frmUserList_Resize(this, null);
                     }
@@ -660,14 +660,14 @@ namespace EP
             {
                 if (this.treeView1.SelectedNode != null)
                 {
-                    bool flag = false;
+                    bool bAdmin = false;
                     clsUserGroup objNodeTypeData;
                     clsObjNodeType tag = (clsObjNodeType)this.treeView1.SelectedNode.Tag;
                     objNodeTypeData = (clsUserGroup)tag.data;
                     switch (tag.type)
                     {
                         case enumObjNodeTypes.USERGROUP:
-                            flag = frmMain.objMainForm.IsAppAdmin();
+                            bAdmin = frmMain.objMainForm.IsAppAdmin();
                             this.txtNotes.Visible = true;
                             this.dataGrid1.Visible = false;
                             // The 'All Groups' node shows fixed help text, and Edit, Delete and
@@ -679,10 +679,10 @@ namespace EP
                             }
                             else
                             {
-                                this.bGroupRightEnabled = flag;
+                                this.bGroupRightEnabled = bAdmin;
                                 this.txtNotes.Text = frmMain.objMainForm.objPrj.getUserGroupMem(objNodeTypeData.GroupID);
                             }
-                            this.toolBar1.Buttons[0].Enabled = flag;
+                            this.toolBar1.Buttons[0].Enabled = bAdmin;
                             this.toolBar1.Buttons[1].Enabled = this.bGroupRightEnabled;
                             this.toolBar1.Buttons[2].Enabled = this.bGroupRightEnabled;
                             this.toolBar1.Buttons[3].Enabled = this.bGroupRightEnabled;
@@ -693,24 +693,24 @@ namespace EP
                                 this.reloadUsers(objNodeTypeData.GroupID);
                                 this.txtNotes.Visible = false;
                                 this.dataGrid1.Visible = true;
-                                // When nobody is logged in, flag stays false and all buttons are
+                                // When nobody is logged in, bAdmin stays false and all buttons are
                                 // disabled.
                                 if (frmMain.objMainForm.Loggedin())
                                 {
                                     if (objNodeTypeData.GroupID == 0)
                                     {
-                                        flag = frmMain.objMainForm.IsAppAdmin();
+                                        bAdmin = frmMain.objMainForm.IsAppAdmin();
                                     }
                                     else
                                     {
-                                        flag = frmMain.objMainForm.IsUserAdmin(0, objNodeTypeData.GroupID);
+                                        bAdmin = frmMain.objMainForm.IsUserAdmin(0, objNodeTypeData.GroupID);
                                     }
                                 }
-                                this.toolBar1.Buttons[0].Enabled = flag;
-                                this.toolBar1.Buttons[1].Enabled = flag;
-                                this.toolBar1.Buttons[2].Enabled = flag;
-                                this.toolBar1.Buttons[3].Enabled = flag;
-                                this.bGroupRightEnabled = flag;
+                                this.toolBar1.Buttons[0].Enabled = bAdmin;
+                                this.toolBar1.Buttons[1].Enabled = bAdmin;
+                                this.toolBar1.Buttons[2].Enabled = bAdmin;
+                                this.toolBar1.Buttons[3].Enabled = bAdmin;
+                                this.bGroupRightEnabled = bAdmin;
                                 break;
                             }
                     }
@@ -728,7 +728,7 @@ namespace EP
             {
                 if (this.treeView1.SelectedNode != null)
                 {
-                    bool flag = false;
+                    bool bAllowed = false;
                     clsUserGroup objNodeTypeData;
                     clsObjNodeType tag = (clsObjNodeType)this.treeView1.SelectedNode.Tag;
                     objNodeTypeData = (clsUserGroup)tag.data;
@@ -739,7 +739,7 @@ namespace EP
                         // Any action on a group node requires application admin.
                         if (tag.type == enumObjNodeTypes.USERGROUP)
                         {
-                            flag = frmMain.objMainForm.IsAppAdmin();
+                            bAllowed = frmMain.objMainForm.IsAppAdmin();
                         }
                         else if (this.toolBar1.Buttons.IndexOf(e.Button) == 0)
                         {
@@ -747,7 +747,7 @@ namespace EP
                             // project.
                             if (frmMain.objMainForm.Loggedin() && (frmMain.objMainForm.FindOnePrjIDAsAdmin() >= 0))
                             {
-                                flag = true;
+                                bAllowed = true;
                             }
                         }
                         else
@@ -759,9 +759,9 @@ namespace EP
                                 return;
                             }
                             DataRow row = this.GetCurrentRow();
-                            flag = frmMain.objMainForm.IsUserAdmin((int)row[0], objNodeTypeData.GroupID);
+                            bAllowed = frmMain.objMainForm.IsUserAdmin((int)row[0], objNodeTypeData.GroupID);
                         }
-                        if (!flag)
+                        if (!bAllowed)
                         {
                             clsAppGlobals.MsgBox(this, frmMain.objUIText.GetText(ep.objMsg, 0x40), frmMain.objUIText.GetText(ep.objMsg, 0x36));
                             return;
@@ -773,12 +773,11 @@ namespace EP
                     {
                         case enumUserLstBUTTONS.NEW:
                             {
-                                enumObjNodeTypes type = tag.type;
-                                if (type == enumObjNodeTypes.USERLIST)
+                                if (tag.type == enumObjNodeTypes.USERLIST)
                                 {
                                     this.AddNewUser(objNodeTypeData);
                                 }
-                                else if (type == enumObjNodeTypes.USERGROUP)
+                                else if (tag.type == enumObjNodeTypes.USERGROUP)
                                 {
                                     this.AddNewUserGroup(objNodeTypeData, this.treeView1.SelectedNode);
                                 }
@@ -786,12 +785,11 @@ namespace EP
                             }
                         case enumUserLstBUTTONS.EDIT:
                             {
-                                enumObjNodeTypes type2 = tag.type;
-                                if (type2 == enumObjNodeTypes.USERLIST)
+                                if (tag.type == enumObjNodeTypes.USERLIST)
                                 {
                                     this.EditUser(objNodeTypeData);
                                 }
-                                else if (type2 == enumObjNodeTypes.USERGROUP)
+                                else if (tag.type == enumObjNodeTypes.USERGROUP)
                                 {
                                     this.EditUserGroup(objNodeTypeData, this.treeView1.SelectedNode);
                                 }
@@ -799,12 +797,11 @@ namespace EP
                             }
                         case enumUserLstBUTTONS.DELETE:
                             {
-                                enumObjNodeTypes type3 = tag.type;
-                                if (type3 == enumObjNodeTypes.USERLIST)
+                                if (tag.type == enumObjNodeTypes.USERLIST)
                                 {
                                     this.DelUser(objNodeTypeData);
                                 }
-                                else if (type3 == enumObjNodeTypes.USERGROUP)
+                                else if (tag.type == enumObjNodeTypes.USERGROUP)
                                 {
                                     this.DeleteUserGroup(objNodeTypeData, this.treeView1.SelectedNode);
                                 }
@@ -812,8 +809,7 @@ namespace EP
                             }
                         case enumUserLstBUTTONS.RIGHTS:
                             {
-                                enumObjNodeTypes type4 = tag.type;
-                                if (type4 == enumObjNodeTypes.USERLIST)
+                                if (tag.type == enumObjNodeTypes.USERLIST)
                                 {
                                     // In the 'All Groups' list rights are edited per account.
                                     // Inside a group they belong to the whole group.
@@ -826,7 +822,7 @@ namespace EP
                                         this.EditGroupRights(objNodeTypeData);
                                     }
                                 }
-                                else if (type4 == enumObjNodeTypes.USERGROUP)
+                                else if (tag.type == enumObjNodeTypes.USERGROUP)
                                 {
                                     this.EditGroupRights(objNodeTypeData);
                                 }
@@ -845,7 +841,7 @@ namespace EP
         {
             try
             {
-                bool flag = false;
+                bool bDrop = false;
                 System.Drawing.Point pt = new System.Drawing.Point(e.X, e.Y);
                 pt = this.treeView1.PointToClient(pt);
                 TreeNode nodeAt = this.treeView1.GetNodeAt(pt);
@@ -855,35 +851,35 @@ namespace EP
                     clsUserGroup objNodeTypeData = (clsUserGroup)tag.data;
                     if (objNodeTypeData.GroupID != this.dragData.objGroup.GroupID)
                     {
-                        flag = true;
+                        bDrop = true;
                         clsDragUserGroupData dragData = this.dragData as clsDragUserGroupData;
                         if (dragData != null)
                         {
                             if (tag.type == enumObjNodeTypes.USERLIST)
                             {
-                                flag = false;
+                                bDrop = false;
                             }
                             else if (this.dragData.AccID == objNodeTypeData.GroupID)
                             {
-                                flag = false;
+                                bDrop = false;
                             }
                             else
                             {
                                 // These checks must stay the same as in treeView1_DragOver.
                                 // DragOver only decides what the pointer shows, and this is the
                                 // check that applies when the drop happens.
-                                for (TreeNode node2 = nodeAt.Parent; node2 != null; node2 = node2.Parent)
+                                for (TreeNode nodeUp = nodeAt.Parent; nodeUp != null; nodeUp = nodeUp.Parent)
                                 {
-                                    clsObjNodeType type2 = (clsObjNodeType)node2.Tag;
-                                    clsUserGroup group3 = (clsUserGroup)type2.data;
-                                    if (group3.GroupID == this.dragData.objGroup.GroupID)
+                                    clsObjNodeType tagUp = (clsObjNodeType)nodeUp.Tag;
+                                    clsUserGroup groupUp = (clsUserGroup)tagUp.data;
+                                    if (groupUp.GroupID == this.dragData.objGroup.GroupID)
                                     {
-                                        flag = false;
+                                        bDrop = false;
                                         break;
                                     }
                                 }
                             }
-                            if (flag)
+                            if (bDrop)
                             {
                                 // The database call takes the new parent first and the moved group
                                 // second. The tree nodes and the cached ParentID are updated only
@@ -900,36 +896,36 @@ namespace EP
                             if ((objNodeTypeData.GroupID != 0) && !frmMain.objMainForm.IsUserAdmin(this.dragData.AccID, objNodeTypeData.GroupID))
                             {
                                 clsAppGlobals.MsgBox(this, frmMain.objUIText.GetText(ep.objMsg, 0x41), frmMain.objUIText.GetText(ep.objMsg, 0x36));
-                                flag = false;
+                                bDrop = false;
                             }
-                            if (flag)
+                            if (bDrop)
                             {
-                                bool flag2 = false;
+                                bool bTargetHasAdmin = false;
                                 // An admin account may leave for a target with no admin of its own
                                 // only while IsOnlyAdmin reports another admin exists. This keeps
                                 // at least one admin.
-                                bool flag3 = frmMain.objMainForm.objPrj.IsUserAdmin(this.dragData.AccID);
-                                if (flag3)
+                                bool bMovedIsAdmin = frmMain.objMainForm.objPrj.IsUserAdmin(this.dragData.AccID);
+                                if (bMovedIsAdmin)
                                 {
                                     if (objNodeTypeData.GroupID != 0)
                                     {
-                                        flag2 = frmMain.objMainForm.objPrj.IsGroupAdmin(objNodeTypeData.GroupID);
+                                        bTargetHasAdmin = frmMain.objMainForm.objPrj.IsGroupAdmin(objNodeTypeData.GroupID);
                                     }
                                     else
                                     {
-                                        flag2 = frmMain.objMainForm.objPrj.IsUserAdminNoGroup(this.dragData.AccID);
+                                        bTargetHasAdmin = frmMain.objMainForm.objPrj.IsUserAdminNoGroup(this.dragData.AccID);
                                     }
-                                    if (!flag2)
+                                    if (!bTargetHasAdmin)
                                     {
-                                        flag = !frmMain.objMainForm.objPrj.IsOnlyAdmin(this.dragData.AccID);
+                                        bDrop = !frmMain.objMainForm.objPrj.IsOnlyAdmin(this.dragData.AccID);
                                     }
                                 }
-                                if (!flag)
+                                if (!bDrop)
                                 {
                                     clsAppGlobals.MsgBox(this, frmMain.objUIText.GetText(ep.objMsg, 0x42), frmMain.objUIText.GetText(ep.objMsg, 0x36));
                                 }
                             }
-                            if (flag)
+                            if (bDrop)
                             {
                                 frmMain.objMainForm.objPrj.AddUserToGroup(this.dragData.AccID, objNodeTypeData.GroupID);
                                 // The grid row is removed only when a specific group is listed.
@@ -971,7 +967,7 @@ namespace EP
 
         private void treeView1_DragOver(object sender, DragEventArgs e)
         {
-            bool flag = false;
+            bool bDrop = false;
             System.Drawing.Point pt = new System.Drawing.Point(e.X, e.Y);
             pt = this.treeView1.PointToClient(pt);
             TreeNode nodeAt = this.treeView1.GetNodeAt(pt);
@@ -981,7 +977,7 @@ namespace EP
                 clsUserGroup objNodeTypeData = (clsUserGroup)tag.data;
                 // Dropping onto the group the drag came from is refused for both accounts and
                 // groups.
-                flag = objNodeTypeData.GroupID != this.dragData.objGroup.GroupID;
+                bDrop = objNodeTypeData.GroupID != this.dragData.objGroup.GroupID;
                 clsDragUserGroupData dragData = this.dragData as clsDragUserGroupData;
                 if (dragData != null)
                 {
@@ -989,30 +985,30 @@ namespace EP
                     // node.
                     if (tag.type == enumObjNodeTypes.USERLIST)
                     {
-                        flag = false;
+                        bDrop = false;
                     }
                     else if (this.dragData.AccID == objNodeTypeData.GroupID)
                     {
-                        flag = false;
+                        bDrop = false;
                     }
                     else
                     {
                         // Walk up from the target. If the dragged group is an ancestor of the
                         // target, the drop would put a group inside its own subtree and form a
                         // cycle, so it is refused.
-                        for (TreeNode node2 = nodeAt.Parent; node2 != null; node2 = node2.Parent)
+                        for (TreeNode nodeUp = nodeAt.Parent; nodeUp != null; nodeUp = nodeUp.Parent)
                         {
-                            clsObjNodeType type2 = (clsObjNodeType)node2.Tag;
-                            clsUserGroup group3 = (clsUserGroup)type2.data;
-                            if (group3.GroupID == this.dragData.objGroup.GroupID)
+                            clsObjNodeType tagUp = (clsObjNodeType)nodeUp.Tag;
+                            clsUserGroup groupUp = (clsUserGroup)tagUp.data;
+                            if (groupUp.GroupID == this.dragData.objGroup.GroupID)
                             {
-                                flag = false;
+                                bDrop = false;
                                 break;
                             }
                         }
                     }
                 }
-                if (flag)
+                if (bDrop)
                 {
                     e.Effect = DragDropEffects.Move | DragDropEffects.Copy;
                     // Un-highlight the previous node only when the pointer has moved to a
@@ -1027,7 +1023,7 @@ namespace EP
             }
             // An invalid target clears the highlight. e.Effect keeps its default, so the drop is
             // not offered.
-            if (!flag && (this.ndDrop != null))
+            if (!bDrop && (this.ndDrop != null))
             {
                 this.ndDrop.BackColor = System.Drawing.Color.White;
                 this.ndDrop = null;
@@ -1038,21 +1034,21 @@ namespace EP
             // which is above 3, so it scrolls one step.
             if (pt.Y < this.treeView1.ItemHeight)
             {
-                int num = pt.Y - this.y0;
-                if (num < 0)
+                int nMoveY = pt.Y - this.y0;
+                if (nMoveY < 0)
                 {
-                    num = -num;
+                    nMoveY = -nMoveY;
                 }
-                int num2 = pt.X - this.x0;
-                if (num2 < 0)
+                int nMove = pt.X - this.x0;
+                if (nMove < 0)
                 {
-                    num2 = -num2;
+                    nMove = -nMove;
                 }
-                if (num2 < num)
+                if (nMove < nMoveY)
                 {
-                    num2 = num;
+                    nMove = nMoveY;
                 }
-                if (num2 > this.nDeltaDragMove)
+                if (nMove > this.nDeltaDragMove)
                 {
                     // x0 is also written by picSplit_MouseDown. During a drag it holds the point
                     // of the last scroll.
@@ -1063,10 +1059,10 @@ namespace EP
                     nodeAt = this.treeView1.TopNode;
                     while (nodeAt != null)
                     {
-                        TreeNode node2 = clsObjNodeType.FindInvisibleNodeUp(nodeAt);
-                        if (node2 != null)
+                        TreeNode nodeUp = clsObjNodeType.FindInvisibleNodeUp(nodeAt);
+                        if (nodeUp != null)
                         {
-                            node2.EnsureVisible();
+                            nodeUp.EnsureVisible();
                             break;
                         }
                         nodeAt = nodeAt.Parent;
@@ -1075,21 +1071,21 @@ namespace EP
             }
             else if (pt.Y > (this.treeView1.ClientSize.Height - this.treeView1.ItemHeight))
             {
-                int num3 = pt.Y - this.y0;
-                if (num3 < 0)
+                int nMoveY = pt.Y - this.y0;
+                if (nMoveY < 0)
                 {
-                    num3 = -num3;
+                    nMoveY = -nMoveY;
                 }
-                int num4 = pt.X - this.x0;
-                if (num4 < 0)
+                int nMove = pt.X - this.x0;
+                if (nMove < 0)
                 {
-                    num4 = -num4;
+                    nMove = -nMove;
                 }
-                if (num4 < num3)
+                if (nMove < nMoveY)
                 {
-                    num4 = num3;
+                    nMove = nMoveY;
                 }
-                if (num4 > this.nDeltaDragMove)
+                if (nMove > this.nDeltaDragMove)
                 {
                     this.y0 = pt.Y;
                     this.x0 = pt.X;
@@ -1129,13 +1125,13 @@ namespace EP
                         // Selecting the node raises AfterSelect before the drag starts.
                         this.treeView1.SelectedNode = nodeAt;
                         clsUserGroup objNodeTypeData = (clsUserGroup)((clsObjNodeType)nodeAt.Tag).data;
-                        clsUserGroup group3 = (clsUserGroup)tag.data;
+                        clsUserGroup parentGroup = (clsUserGroup)tag.data;
                         this.dragData = new clsDragUserGroupData();
                         this.dragData.objGroup = objNodeTypeData;
                         // For a group drag the AccID field holds the ID of the dragged group's
                         // current parent, not an account. DragOver and DragDrop compare it with
                         // the target to refuse a drop onto the parent the group already has.
-                        this.dragData.AccID = group3.GroupID;
+                        this.dragData.AccID = parentGroup.GroupID;
                         this.treeView1.DoDragDrop(this.dragData, DragDropEffects.Move | DragDropEffects.Copy);
                     }
                 }
