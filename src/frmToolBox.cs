@@ -163,18 +163,18 @@ namespace EP
 	public class FRMToolbox0 : System.Windows.Forms.Form
 	{
 		/// <summary>
-		/// Shares the private delegate ak with setOwner, so both kinds of subscriber receive the
+		/// Shares the private delegate selectChangeHandlers with setOwner, so both kinds of subscriber receive the
 		/// same notifications.
 		/// </summary>
 		public event ToolSelectChangeEvent OnSelectChange
         {
             add
             {
-                this.ak += value;
+                this.selectChangeHandlers += value;
             }
             remove
             {
-                this.ak -= value;
+                this.selectChangeHandlers -= value;
             }
         }
         private System.Windows.Forms.TreeView treeView1;
@@ -186,7 +186,7 @@ namespace EP
         protected bool bDialog = false;
         private int x0 = 0;
         private EPControl.clsToolList lstToolbox;
-        private ToolSelectChangeEvent ak = null;
+        private ToolSelectChangeEvent selectChangeHandlers = null;
 
         private System.ComponentModel.Container components = null;
         public FRMToolbox0()
@@ -384,11 +384,11 @@ namespace EP
         {
             if (this.curHandler != null)
             {
-                this.ak -= this.curHandler; // 3.0
+                this.selectChangeHandlers -= this.curHandler; // 3.0
                 this.curHandler = null;
             }
             this.curHandler = eh;
-            this.ak += this.curHandler;// 3.0
+            this.selectChangeHandlers += this.curHandler;// 3.0
         }
         private void toolboxSelectedIndexChanged(object sender, System.EventArgs e)
         {
@@ -397,9 +397,9 @@ namespace EP
             {
                 cl = (clsControlType) this.lstToolbox.Items[this.lstToolbox.SelectedIndex];
                 clsAppGlobals.CurrentObject = cl.obj;// set this here so showEditor method can call stripTabWindow method in frmMain to set lastTabWindow for drag & drop
-                if (this.ak != null) // 3.0
+                if (this.selectChangeHandlers != null) // 3.0
                 {
-                    this.ak(sender, new ToolSelectChangeEventArgs(cl));
+                    this.selectChangeHandlers(sender, new ToolSelectChangeEventArgs(cl));
                 }
             }
         }
@@ -409,9 +409,9 @@ namespace EP
         /// </summary>
         public void notifyClose()
         {
-            if (this.ak != null) // 3.0
+            if (this.selectChangeHandlers != null) // 3.0
             {
-                this.ak(this, new ToolSelectChangeEventArgs(null));
+                this.selectChangeHandlers(this, new ToolSelectChangeEventArgs(null));
             }
         }
 
