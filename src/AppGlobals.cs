@@ -53,6 +53,17 @@ namespace EP
 			}
 		}
 		/// <summary>
+		/// Key prefix of the else entries: "i2", or "e" when the main list has more than 20 entries
+		/// and its keys "i20", "i21"... would collide with "i2" ones.
+		/// </summary>
+		private string ElseKey
+		{
+			get
+			{
+				return (Count1 > 20) ? "e" : "i2";
+			}
+		}
+		/// <summary>
 		/// An index out of range yields 0 rather than throwing.
 		/// </summary>
 		public int this[int index, bool IsElse]
@@ -193,12 +204,11 @@ namespace EP
 			{
 				info.AddValue("i"+i.ToString(),ActionIDs[i]);
 			}
-			string key2 = (Count1 > 20) ? "e" : "i2";
 			c = Count2;
 			info.AddValue("c2", c);
 			for(int i=0; i<c; i++)
 			{
-				info.AddValue(key2+i.ToString(),ActionIDs2[i]);
+				info.AddValue(ElseKey+i.ToString(),ActionIDs2[i]);
 			}
 		}
 		protected TaskBreakPoints(SerializationInfo info, StreamingContext context)
@@ -221,10 +231,9 @@ namespace EP
 				if(c > 0)
 				{
 					ActionIDs2 = new int[c];
-					string key2 = (Count1 > 20) ? "e" : "i2";
 					for(int i=0; i<c; i++)
 					{
-						ActionIDs2[i] = info.GetInt32(key2+i.ToString());
+						ActionIDs2[i] = info.GetInt32(ElseKey+i.ToString());
 					}
 				}
 			}

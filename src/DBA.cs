@@ -381,19 +381,18 @@ namespace EP
 				{
 					pr.Value = System.DBNull.Value;
 					pr.Size = 0;
-			}
-			else
-			{
-				pr.Value = bs;
-				pr.Size = bs.Length;
-			}
-			cmd.Parameters.Add(pr);
-			cmd.ExecuteNonQuery();
-			cn.Close();
-			// The stamp is written while the file is still writable, before the read-only
-			// attribute is restored.
-			if (bSetUpdateTime)
-                SetChangeFlag();
+				}
+				else
+				{
+					pr.Value = bs;
+					pr.Size = bs.Length;
+				}
+				cmd.Parameters.Add(pr);
+				cmd.ExecuteNonQuery();
+				// The stamp is written while the file is still writable, before the read-only
+				// attribute is restored.
+				if (bSetUpdateTime)
+	                SetChangeFlag();
 			}
 			finally
 			{
@@ -410,19 +409,16 @@ namespace EP
 			bool IsReadOnly = ((fa & System.IO.FileAttributes.ReadOnly) != 0);
 			if (IsReadOnly)
 				fi.Attributes = System.IO.FileAttributes.Normal;
-			OleDbConnection cn = null;
-			try
+			OleDbConnection cn = OpenConnection2();
+			OleDbCommand cmd = cn.CreateCommand();
+			cmd.CommandText = sSQL;
+			OleDbParameter pr = cmd.CreateParameter();
+            pr.ParameterName = fld1;
+            pr.OleDbType = OleDbType.Binary;
+			if (bs1 == null)
 			{
-				cn = OpenConnection2();
-				OleDbCommand cmd = cn.CreateCommand();
-				cmd.CommandText = sSQL;
-				OleDbParameter pr = cmd.CreateParameter();
-	            pr.ParameterName = fld1;
-	            pr.OleDbType = OleDbType.Binary;
-				if (bs1 == null)
-				{
-	                pr.Value = System.DBNull.Value;
-	                pr.Size = 0;
+                pr.Value = System.DBNull.Value;
+                pr.Size = 0;
 			}
 			else
 			{
@@ -448,14 +444,8 @@ namespace EP
 			cn.Close();
 			if (bSetUpdateTime)
                 SetChangeFlag();
-			}
-			finally
-			{
-				if (cn != null)
-					cn.Close();
-	            if (IsReadOnly)
-					fi.Attributes = fa;
-			}
+            if (IsReadOnly)
+				fi.Attributes = fa;
 		}
 		public void ExecuteSQL(string sSQL, string fld1, byte[] bs1, string fld2, byte[] bs2, string fld3, byte[] bs3)
 		{
@@ -477,45 +467,44 @@ namespace EP
 				{
 	                pr.Value = System.DBNull.Value;
 	                pr.Size = 0;
-			}
-			else
-			{
-				pr.Value = bs1;
-				pr.Size = bs1.Length;
-			}
-			cmd.Parameters.Add(pr);
-			pr = cmd.CreateParameter();
-			pr.ParameterName = fld2;
-            pr.OleDbType = OleDbType.Binary;
-			if (bs2 == null)
-			{
-                pr.Value = System.DBNull.Value;
-                pr.Size = 0;
-			}
-			else
-			{
-				pr.Value = bs2;
-				pr.Size = bs2.Length;
-			}
-			cmd.Parameters.Add(pr);
-			pr = cmd.CreateParameter();
-			pr.ParameterName = fld3;
-            pr.OleDbType = OleDbType.Binary;
-			if (bs3 == null)
-			{
-                pr.Value = System.DBNull.Value;
-                pr.Size = 0;
-			}
-			else
-			{
-				pr.Value = bs3;
-				pr.Size = bs3.Length;
-			}
-			cmd.Parameters.Add(pr);
-			cmd.ExecuteNonQuery();
-			cn.Close();
-			if (bSetUpdateTime)
-                SetChangeFlag();
+				}
+				else
+				{
+					pr.Value = bs1;
+					pr.Size = bs1.Length;
+				}
+				cmd.Parameters.Add(pr);
+				pr = cmd.CreateParameter();
+				pr.ParameterName = fld2;
+	            pr.OleDbType = OleDbType.Binary;
+				if (bs2 == null)
+				{
+	                pr.Value = System.DBNull.Value;
+	                pr.Size = 0;
+				}
+				else
+				{
+					pr.Value = bs2;
+					pr.Size = bs2.Length;
+				}
+				cmd.Parameters.Add(pr);
+				pr = cmd.CreateParameter();
+				pr.ParameterName = fld3;
+	            pr.OleDbType = OleDbType.Binary;
+				if (bs3 == null)
+				{
+	                pr.Value = System.DBNull.Value;
+	                pr.Size = 0;
+				}
+				else
+				{
+					pr.Value = bs3;
+					pr.Size = bs3.Length;
+				}
+				cmd.Parameters.Add(pr);
+				cmd.ExecuteNonQuery();
+				if (bSetUpdateTime)
+	                SetChangeFlag();
 			}
 			finally
 			{
