@@ -298,19 +298,17 @@ namespace EP
                                         {
                                             if (prjPermissions[i].pagePermissions[j].PageID == PageID)
                                             {
-                                                // The page entry is only used to confirm the page is
-                                                // listed; the bits tested are still the project
-                                                // entry's masks, not the page's own.
+                                                // The page entry's own masks decide for that page.
                                                 switch (bType)
                                                 {
                                                     case (byte)0:
-                                                        bYes = ((prjPermissions[i].permissions.AccRights & permissionsToCheck) != 0);
+                                                        bYes = ((prjPermissions[i].pagePermissions[j].permissions.AccRights & permissionsToCheck) != 0);
                                                         break;
                                                     case (byte)1:
-                                                        bYes = ((prjPermissions[i].permissions.AccRights2 & permissionsToCheck) != 0);
+                                                        bYes = ((prjPermissions[i].pagePermissions[j].permissions.AccRights2 & permissionsToCheck) != 0);
                                                         break;
                                                     case (byte)2:
-                                                        bYes = ((prjPermissions[i].permissions.AccRights3 & permissionsToCheck) != 0);
+                                                        bYes = ((prjPermissions[i].pagePermissions[j].permissions.AccRights3 & permissionsToCheck) != 0);
                                                         break;
                                                 }
                                                 // Returning here makes a matching page entry final,

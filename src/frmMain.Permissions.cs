@@ -188,7 +188,7 @@ namespace EP {
 			}
 
 			if (objUser != null) {
-				bAns = objUser.hasPermissions(page.PrjID, ((EPControl.Iepid)page).ID, permission);
+				bAns = objUser.hasPermissions(page.PrjID, page.PageTemplateID, permission);
 			}
 			return bAns;
 		}

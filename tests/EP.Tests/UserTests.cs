@@ -60,7 +60,8 @@ namespace EP.Tests
         [Fact]
         public void GroupGetsDesignerRightsOnSubProjectAndViewerCannotDesign()
         {
-            clsPrjDB db = ProjectTests.OpenApp().objPrj;
+            frmMain main = ProjectTests.OpenApp();
+            clsPrjDB db = main.objPrj;
             clsPrj sub = db.CreateProject(1, "SubA");
             AddUser(db, 11, "admin", 1);
             AddUser(db, 22, "bob", 0);
@@ -79,6 +80,16 @@ namespace EP.Tests
             Assert.True(vic.isDesigner() < 0);
             Assert.True(vic.hasPermissions(1, 0, enumPermission.Viewer));
             Assert.Null(db.login("vic", "wrong"));
+            // rights on one page only: that page's own rights decide, other pages are refused
+            clsPageHeader ph = db.CreatePage(1);
+            EPForm page = db.readPageObj(ph.pageID), other = db.readPageObj(db.CreatePage(1).pageID);
+            page.security = other.security = enumSecurityTypes.Active;
+            db.AddNewProjectRights(1, 33, (int)enumPermission.None, false);
+            db.AddPagePermission(33, ph.objTemplate.pageTemplateID, (int)enumPermission.Designer, false);
+            using (new DialogDriver().Step("frmLogin", "txtLogin", "vic", "txtPassword", "vicpw"))
+                main.LogOnOff(null, null);
+            Assert.True(main.HasPagePermission(page));
+            Assert.False(main.HasPagePermission(other));
         }
 
         [Fact]
