@@ -283,8 +283,8 @@ namespace EP
 		/// <summary>
 		/// PageID 0 with ctrlID 0 is the app itself. PageID -1 means ctrlID is really a page ID.
 		/// Any other negative ID returns null. A page is looked up in the open pages, then the load
-		/// buffer, then the last loaded page, and is opened only when bCreate is set and the app is
-		/// not exiting.
+		/// buffer, then the last loaded page if it is that page, and is opened only when bCreate is
+		/// set and the app is not exiting.
 		/// </summary>
 		public IPerformer findPerformer(int PageID, int ctrlID, bool bCreate, bool bShow)
 		{
@@ -334,7 +334,7 @@ namespace EP
                 EPForm objPage = objPageRing.FindPageByID(PageID);
                 if (objPage == null)
                     objPage = clsAppGlobals.pageLoadBuffer.GetPage(PageID);
-                if (objPage == null)
+                if (objPage == null && objPrj.LastLoadedPage != null && objPrj.LastLoadedPage.ID == PageID)
                     objPage = objPrj.LastLoadedPage;
                 if (objPage == null)
                 {

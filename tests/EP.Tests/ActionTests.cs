@@ -219,7 +219,7 @@ namespace EP.Tests
 		public void HandlerShowsItsPageAndIsLoggedWhenTheAppSaysSo()
 		{
 			clsPrjDB db = OpenCopy();
-			int page2 = db.CreatePage(1).pageID;
+			int page2 = db.CreatePage(1).pageID, other = db.CreatePage(1).pageID;
 			clsAction act = new clsAction();
 			act.sName = "ShowPage2";
 			act.PrjID = 1;
@@ -247,6 +247,9 @@ namespace EP.Tests
 			try
 			{
 				main.SetDesignMode(true);
+				// another page in the middle of its loading is not the page the action asks for
+				db.LastLoadedPage = db.readPageObj(other);
+				Assert.Null(main.findPerformer(page2, 0, false, false));
 				main.ExecuteTask(db.LoadEventHandler(false, id), null, null, 6, null);
 				shown = main.objPageRing.FindPageByID(page2);
 				frmMain.objApp.CloseLog();
