@@ -135,6 +135,7 @@ namespace EP
 					{
 						bRet = false;
 					}
+					bHappened = true;
 				}
 				else
 				{

@@ -74,6 +74,17 @@ namespace EP.Tests
             string[] got = Directory.GetFiles(Path.Combine(dir, "work"));
             Assert.Single(got);
             Assert.Equal("app_R1_2026_12_14_10_00_00_0.cab", Path.GetFileName(got[0]));
+            // a daily schedule receives once in its five-minute window, not at every tick
+            EPControl.clsScheduleParams p = new EPControl.clsScheduleParams();
+            p.nSchedule = EPControl.enumSchedule.everyDay;
+            p.byHour = (byte)DateTime.Now.Hour;
+            p.byMinute = (byte)DateTime.Now.Minute;
+            new clsScheduleReceiveDelta().Schedule = p;
+            clsDeltaReceiver d = new clsDeltaReceiver();
+            Assert.True(d.CheckReceive(out n, out err), err);
+            Assert.Equal(1, n);
+            Assert.True(d.CheckReceive(out n, out err), err);
+            Assert.Equal(0, n);
         }
 
         [Fact]
