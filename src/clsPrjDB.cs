@@ -3709,7 +3709,13 @@ namespace EP
         }
         public void DelTask(int nTaskID)
         {
-            string sql = "DELETE FROM Tasks WHERE TaskID=";
+            string sql = "DELETE FROM TaskActions WHERE TaskID=";
+            sql += nTaskID.ToString();
+            this.adoObj.ExecuteSQL(sql);
+            sql = "DELETE FROM TaskActions2 WHERE TaskID=";
+            sql += nTaskID.ToString();
+            this.adoObj.ExecuteSQL(sql);
+            sql = "DELETE FROM Tasks WHERE TaskID=";
             sql += nTaskID.ToString();
             this.adoObj.ExecuteSQL(sql);
         }
@@ -5078,7 +5084,7 @@ namespace EP
         public void SetGroupParent(int ParentID, int childID)
         {
             string sql = "UPDATE UserGroup SET ParentID = ";
-            sql += ParentID.ToString();
+            sql += (ParentID == 0) ? "NULL" : ParentID.ToString();
             sql += " WHERE GroupID=";
             sql += childID.ToString();
             this.adoObj.ExecuteSQL(sql);

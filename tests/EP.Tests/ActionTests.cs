@@ -165,6 +165,13 @@ namespace EP.Tests
 			db.AddAction2task(id, t[0, true].nID, false, true);
 			Assert.Equal("Greet", Assert.Single(db.GetTasksByAction(t[0, false].nID, false)).TaskName);
 			Assert.Equal("Greet", Assert.Single(db.GetTasksByAction(t[0, true].nID, false)).TaskName);
+			// once a list that calls this one is deleted, as the list window does it, this one is in use no more
+			int caller = db.CreateTask(1, "Caller");
+			db.AddAction2task(caller, id, true, false);
+			Assert.NotNull(db.GetTasksByAction(id, true));
+			db.DelTask(caller);
+			db.CleanUpTasks();
+			Assert.Null(db.GetTasksByAction(id, true));
 		}
 
 		/// <summary>

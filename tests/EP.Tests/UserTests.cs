@@ -70,6 +70,15 @@ namespace EP.Tests
             int g = db.CreateUserGroup(0, "Designers");
             db.AddUserToGroup(22, g);
             Assert.Equal(g, db.getUserGroupID(22));
+            // a sub-group dropped on the top level of the users window is listed there again
+            int sg = db.CreateUserGroup(g, "Sub");
+            db.SetGroupParent(0, sg);
+            clsRec rc = db.readSubUserGroup(0);
+            bool top = false;
+            while (rc.dr.Read())
+                top |= (int)rc.dr[0] == sg;
+            rc.Close();
+            Assert.True(top);
             db.AddNewProjectRights(sub.nPrjID, g, (int)enumPermission.Designer, true);
             db.UpdateUserAppRights(33, (int)enumPermission.Viewer, false);
             clsUser bob = db.login("bob", "bobpw");
